@@ -1,0 +1,89 @@
+using UnityEngine;
+
+public class MissionChecker : MonoBehaviour {
+
+    public GameObject missionPanel;
+    public GameObject AbortPanel;
+
+    public void MissionTracker(GameObject mission)
+    {
+        SoundManager.instance.PlayButtonSound();
+        // A mission opens only when no mission is flagged and none is current. Otherwise the panel
+        // shows the abort view instead.
+        if (!MissionManager.instance.IsCurrentlyOnAMission && (MissionManager.instance.currentMission == null))
+        {
+            missionPanel.SetActive(true);
+            mission.SetActive(true);
+            SoundManager.instance.PlayMissionSound(mission.GetComponent<Mission>().missionEnabler.missionIndex);
+        }
+        
+        else
+        {
+            missionPanel.SetActive(true);
+            mission.SetActive(false);
+            AbortPanel.SetActive(true);
+        }
+
+    }
+
+    public void AbortMission()
+    {
+        SoundManager.instance.PlayButtonSound();
+        // This needs currentMission to be set; it is dereferenced without a check.
+        MissionManager.instance.currentMission.AbortMission();
+    }
+
+
+    /// <summary>
+    /// The enabler is marked daily and its panels are opened before MissionTracker decides between
+    /// the start view and the abort view.
+    /// </summary>
+    public void DailyMissionTracker(GameObject mission)
+    {
+        SoundManager.instance.PlayButtonSound();
+        if (!MissionManager.instance.IsCurrentlyOnAMission && (MissionManager.instance.currentMission == null))
+        {
+            MissionEnabler a = mission.GetComponent<Mission>().missionEnabler;
+            a.isDaily = true;
+            a.MissionPanel.SetActive(true);
+            a.MissionSort.SetActive(true);
+            SoundManager.instance.PlayMissionSound(a.missionIndex);
+            MissionTracker(mission);
+        }
+        else
+        {
+            MissionTracker(mission);
+        }
+    }
+
+    public void DisableDailyMission(GameObject mission)
+    {
+        SoundManager.instance.PlayButtonSound();
+        MissionEnabler a = mission.GetComponent<Mission>().missionEnabler;
+        a.isDaily = false;
+    }
+
+    /// <summary>
+    /// Clears the daily flag on every mission listed by the DailyTimer. Null entries are skipped.
+    /// </summary>
+    public void DisableClose(GameObject daily)
+    {
+        SoundManager.instance.PlayButtonSound();
+        DailyTimer a = daily.GetComponent<DailyTimer>();
+        foreach (Mission b in a.Missions)
+        {
+            if (b != null)
+            {
+                b.missionEnabler.isDaily = false;
+            }
+        }
+    }
+
+	/// <summary>
+	/// This also needs a current mission.
+	/// </summary>
+	public void ExtendTime()
+	{
+		MissionManager.instance.currentMission.GetComponent<Mission>().ExtendTime();
+	}
+}
