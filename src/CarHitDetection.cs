@@ -93,7 +93,7 @@ public class CarHitDetection : MonoBehaviour
 				otherRigid.useGravity = true;
 				colGO.AddComponent<RemoveOnInvisible>();
 				
-				FireHydrantSpawner fireHydrantSpawner = colGO.GetComponent<FireHydrantSpawner>();
+				ParticleSpawner fireHydrantSpawner = colGO.GetComponent<ParticleSpawner>();
 				
 				if(fireHydrantSpawner != null)
 				{

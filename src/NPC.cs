@@ -193,4 +193,7 @@ public class NPC : MonoBehaviour {
     void OnEnable() {
         disabled = false;
     }
+
+    void OnBecameVisible() { isRendered = true; }
+    void OnBecameInvisible() { isRendered = false; }
 }

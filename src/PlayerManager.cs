@@ -1,0 +1,108 @@
+using UnityEngine;
+using System.Collections;
+
+/// <summary>
+/// Sits on the player. Keeps money and EXP (saved in PlayerPrefs), the hidden package count and
+/// the vehicle the player is in.
+/// </summary>
+public class PlayerManager : MonoBehaviour
+{
+    public static PlayerManager instance;
+
+    // Saved keys, named like the other "player..." keys (playerAmmo, playerArmour, playerStrength).
+    public const string MoneyKey = "playerMoney";
+    public const string GoldKey = "playerGold";
+    public const string EXPKey = "playerEXP";
+
+    // A mission's EXP is baseEXP times its multiplier, e.g. a race (0.75) gives 75.
+    public int baseEXP = 100;
+    public float reloadDelay = 3f;
+
+    public int hiddenPackages;
+    public int collectedPackages;
+
+    private bool isDriving;
+    private Transform vehicleTransform;
+
+    void Awake()
+    {
+        instance = this;
+    }
+
+    public void GiveMoney(int amount)
+    {
+        PlayerPrefs.SetInt(MoneyKey, PlayerPrefs.GetInt(MoneyKey, 0) + amount);
+    }
+
+    public void GiveEXP(int amount)
+    {
+        PlayerPrefs.SetInt(EXPKey, PlayerPrefs.GetInt(EXPKey, 0) + amount);
+    }
+
+    public int CalculateEXP(float multiplier)
+    {
+        return Mathf.RoundToInt(baseEXP * multiplier);
+    }
+
+    /// <summary>
+    /// Each hidden package reports itself once at start, so hiddenPackages counts them all.
+    /// </summary>
+    public void InitPackage(bool collected)
+    {
+        hiddenPackages++;
+        if (collected)
+            collectedPackages++;
+    }
+
+    public void CollectHiddenPackage()
+    {
+        collectedPackages++;
+    }
+
+    public void EnterVehicle(Transform vehicle)
+    {
+        vehicleTransform = vehicle;
+        isDriving = true;
+    }
+
+    public void ExitVehicle()
+    {
+        vehicleTransform = null;
+        isDriving = false;
+    }
+
+    public bool IsDriving()
+    {
+        return isDriving;
+    }
+
+    public Transform GetVehicleTransform()
+    {
+        return vehicleTransform;
+    }
+
+    /// <summary>
+    /// The car blows up under the player, who gets out as with the exit button.
+    /// </summary>
+    public void ExitVehicleExplosion()
+    {
+        PlayerEnterVehicle enterVehicle = GetComponent<PlayerEnterVehicle>();
+        if (enterVehicle == null)
+            enterVehicle = FindObjectOfType<PlayerEnterVehicle>();
+        enterVehicle.OnExitButton();
+    }
+
+    /// <summary>
+    /// The scene starts again after reloadDelay seconds, so the explosion runs to the end first.
+    /// </summary>
+    public void ReloadScene()
+    {
+        StartCoroutine(Reload());
+    }
+
+    IEnumerator Reload()
+    {
+        yield return new WaitForSeconds(reloadDelay);
+        Application.LoadLevel(Application.loadedLevelName);
+    }
+}
