@@ -871,7 +871,7 @@ public class GarageVehiclePanel : MonoBehaviour {
 					finalPrice += (vehicleStatIncreaseBar[2].fillAmount - vehicleStatBar[2].fillAmount) * upgradePrices[2].x;
 					finalPrice += (vehicleStatIncreaseBar[3].fillAmount - vehicleStatBar[3].fillAmount) * upgradePrices[3].x;
 					finalPrice *= 10f;
-					int finalPrice32 = (int) finalPrice;
+					int finalPrice32 = (int) (finalPrice + 0.5f);
 					child.GetComponent<Text>().text = finalPrice32.ToString();
 				}
 			}
@@ -883,7 +883,7 @@ public class GarageVehiclePanel : MonoBehaviour {
 					finalPrice += (vehicleStatIncreaseBar[2].fillAmount - vehicleStatBar[2].fillAmount) * upgradePrices[2].y;
 					finalPrice += (vehicleStatIncreaseBar[3].fillAmount - vehicleStatBar[3].fillAmount) * upgradePrices[3].y;
 					finalPrice *= 10f;
-					int finalPrice32 = (int) finalPrice;
+					int finalPrice32 = (int) (finalPrice + 0.5f);
 					child.GetComponent<Text>().text = finalPrice32.ToString();
 				}
 			}
