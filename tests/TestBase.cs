@@ -25,7 +25,7 @@ public abstract class TestBase : IDisposable
         Engine.Reset();
     }
 
-    /// <summary>A scene object with the given components, built inactive so fields can be set before Awake.</summary>
+    /// <summary>A scene object with the given components; they wake at once unless it is made inactive first.</summary>
     protected static GameObject Make(string name, params Type[] components)
     {
         GameObject go = new GameObject(name);
