@@ -76,12 +76,12 @@ public class KillFrenzyTarget : MonoBehaviour
                 }
             }
             // When a traffic car switches to usingUnityCar, its IDamageable is read again from the
-            // car object, only once.
+            // drivable car, only once.
             if (!killed && targetObject.tag == "Car" && targetObject.GetComponent<TrafficCar>() != null && targetObject.GetComponent<TrafficCar>().usingUnityCar && !newTarget)
             {
                 unityCarObject  = targetObject.GetComponentInChildren<AxisCarController>().gameObject;
                 newTarget       = !newTarget;
-                target          = targetObject.GetComponent<IDamageable>();
+                target          = unityCarObject.GetComponent<IDamageable>();
             }
         }
     }
