@@ -65,6 +65,7 @@ public class KillTarget : Mission
         NodeNetwork walkNode        = PedestrianManager.instance.AllPedestrianNodes[pedestrianNode].transform.parent.GetComponent<NodeNetwork>();
         pedScript.MoveSpeed         = UnityEngine.Random.Range(1f, 2f);
         pedScript.curSpeed          = pedScript.MoveSpeed;
+        pedScript.Init();
         pedScript.DisableRagdoll();
         pedScript.PlayerAnimator    = GameObject.FindGameObjectWithTag("Player").GetComponent<Animator>();
         // Maps a move speed of 1 to 2 onto an animation rate of about 1.0 to 1.35. A speed of 1.5

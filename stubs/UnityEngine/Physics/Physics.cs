@@ -52,6 +52,7 @@ namespace UnityEngine
         static int s_Step;
 
         static bool Alive(Component c) { return c != null && c.gameObject != null; }
+        static bool On(Collider c) { return Alive(c) && c.enabled && c.gameObject.activeInHierarchy; }
         static bool Dead(Object o) { return o.m_Destroyed; }   // pruned only when destroyed (not while being set up)
 
         static HashSet<GameObject> Scene()
@@ -220,12 +221,13 @@ namespace UnityEngine
                     }
                 }
             }
-            // Trigger pairs that parted (or were disabled/deactivated) get OnTriggerExit; destroyed ones are forgotten.
+            // Trigger pairs that parted get OnTriggerExit; as in Unity, pairs ended by deactivating, disabling or
+            // destroying a collider are forgotten without one.
             foreach (var kv in s_Pairs)
             {
                 Pair p = kv.Value, n;
                 if (!p.trigger || (now.TryGetValue(kv.Key, out n) && n.trigger)) continue;
-                if (!Alive(p.a) || !Alive(p.b)) continue;
+                if (!On(p.a) || !On(p.b)) continue;
                 Queue(events, p.a, "OnTriggerExit", p.b);
                 Queue(events, p.b, "OnTriggerExit", p.a);
             }
