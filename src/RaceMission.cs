@@ -78,7 +78,7 @@ public class RaceMission : Mission
             missiontext.gameObject.SetActive(true);
 
             //Randomize starting location
-            int LocationSpot = generateRandomNumber(0, StartSpots.Count);
+            int LocationSpot = Random.Range(0, StartSpots.Count);
             missionEnabler.transform.position = StartSpots[LocationSpot].transform.position;
         }
     }
@@ -238,6 +238,7 @@ public class RaceMission : Mission
     public override void AbortMission()
     {
         AnalyticsHandler.instance.LogEvent("Mission Aborted", "Race");
+        thisCheckPoint.gameObject.SetActive(false);
         this.EndMission();
     }
 
