@@ -152,20 +152,15 @@ public class ObjectGenerator : MonoBehaviour {
         {
 			Node _node = endNodesHolder[i].GetComponent<Node>();//get the node component, which contains the distances info
 
-            // Start from the distance to the last node, or to the first for the last node. Only
-            // strictly shorter distances replace it.
-            float _shortestDistance = _node.distances[_node.distances.Count - 1];
-            if (i == endNodesHolder.Count - 1)//if this is the last element, the shortestdistance at [0] will be set because there is no more next element
-            {
-                _shortestDistance = _node.distances[0];
-            }
+            // Start above every distance, so the nearest node of another road always wins.
+            float _shortestDistance = Mathf.Infinity;
 
             //the nearest node will be inputted by calculating the distances here. it is done using 1 shortest distance plus the next next and next
             for (int j = 0; j < _node.distances.Count; j++)
             {
                 // Skip zero distances (itself or a coincident node) and nodes sharing this node's
-                // EndNodes parent. Example: distances [0,5,3,8] start at 8, then 5, then 3, so
-                // node 2 wins.
+                // EndNodes parent. Example: distances [0,5,3,8] take 5, then 3, so node 2
+                // wins.
                 if (_node.distances[j] < _shortestDistance && _node.distances[j] != 0 && _node.transform.parent != endNodesHolder[j].transform.parent )
                 {
                     _shortestDistance = _node.distances[j];
