@@ -239,6 +239,7 @@ public class RaceMission : Mission
     {
         AnalyticsHandler.instance.LogEvent("Mission Aborted", "Race");
         thisCheckPoint.gameObject.SetActive(false);
+        this.timer.ResetTimer();
         this.EndMission();
     }
 

@@ -33,13 +33,6 @@ public class Timer : MonoBehaviour
         if (!running)
             return;
 
-        // A mission that ended without ResetTimer (a race abort) is no longer counted down.
-        if (MissionManager.instance != null && MissionManager.instance.currentMission != mission)
-        {
-            ResetTimer();
-            return;
-        }
-
         timeLeft -= Time.deltaTime;
         if (timeLeft <= 0)
         {
