@@ -175,7 +175,7 @@ public class PlayerEnterVehicle : MonoBehaviour
 
                 if (!hittingCar.isHelicopter)
                 {
-                    CarSwitcher.instance.GetUnityCar(hittingCar);
+                    CarSwitcher.instance.GetUnityCar(hittingCar, false);
 
 
                     // Runs after GetUnityCar. It copies hittingCar's health onto SpawnedCar's
