@@ -29,7 +29,7 @@ public class FadeManager : MonoBehaviour
             float t = 0;
             while (t < fadeTime)
             {
-                t += Time.deltaTime;
+                t += Time.unscaledDeltaTime;
                 color.a = Mathf.Clamp01(t / fadeTime);
                 fadeImage.color = color;
                 yield return null;
