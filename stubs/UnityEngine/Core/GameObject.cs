@@ -77,6 +77,12 @@ namespace UnityEngine
                 if (type.IsInstanceOfType(m_Transform)) return m_Transform;
                 return EngineInternal.ReplaceTransform(this, type);
             }
+            // As in Unity, an object takes one Rigidbody: a second is refused with an error.
+            if (type == typeof(Rigidbody) && GetComponent(type) != null)
+            {
+                Debug.LogError("Can't add component 'Rigidbody' to " + name + " because such a component is already added to the game object!");
+                return null;
+            }
             Component c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;
             EngineInternal.FillDefaults(c);
