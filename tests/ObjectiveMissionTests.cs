@@ -428,4 +428,41 @@ public class ObjectiveMissionTests : TestBase
         Assert.False(k.killTargetPanel.activeSelf);
         NoScriptErrors();
     }
+    // M8: type 2 is the kill target, type 0 the steal-vehicle mission.
+    [Theory]
+    [InlineData(2, false, 270)]
+    [InlineData(2, true, 1270)]
+    [InlineData(0, false, 300)]
+    [InlineData(0, true, 1300)]
+    public void M8_DailyMissions_KillTargetAndStealVehiclePayTheDailyAndAllFiveRewards(int type, bool othersWon, int cash)
+    {
+        for (int i = 0; i < 5; i++)
+            PlayerPrefsHelper.SetBool("DailyWon" + i, othersWon);
+        GameObject panel;
+        if (type == 2)
+        {
+            var k = Kill();
+            k.missionEnabler.isDaily = true;
+            UnityEngine.Random.InitState(1);
+            k.ChooseObjective();
+            Run();
+            Shoot(k.killTarget);
+            panel = k.killTargetPanel;
+        }
+        else
+        {
+            var s = Steal();
+            s.missionEnabler.isDaily = true;
+            s.ChooseCar();
+            Run();
+            Enter(s.targetVehicle);
+            Move(s.targetVehicle, s.DropOffPoint.transform.position);
+            panel = s.DropOffPoint.GetComponent<DropPoint>().StealCarRewardPanel;
+        }
+        Assert.Equal(cash, Money);
+        Assert.Equal("$" + cash, panel.transform.Find("Reward").GetComponent<Text>().text);
+        Assert.Equal(othersWon ? 200 : 100, PlayerPrefs.GetInt(PlayerManager.EXPKey, 0));
+        Assert.True(PlayerPrefsHelper.GetBool("DailyWon" + type));
+        NoScriptErrors();
+    }
 }
