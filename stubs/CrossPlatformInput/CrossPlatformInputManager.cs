@@ -18,7 +18,6 @@ namespace UnitySampleAssets.CrossPlatformInput
         public static bool GetButton(string name) { return buttons.Contains(name); }
 
         public static void SetAxis(string name, float value) { axes[name] = value; }
-        public static void SetAxisZero(string name) { axes[name] = 0f; }
         public static void SetButtonDown(string name) { buttons.Add(name); }
         public static void SetButtonUp(string name) { buttons.Remove(name); }
 

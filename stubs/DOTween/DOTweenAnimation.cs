@@ -21,7 +21,6 @@ namespace DG.Tweening
             if (loops >= 0 && position >= duration * loops) { position = duration * loops; isPlaying = false; }
         }
 
-        public void DOPlay() { isPlaying = true; }
         public void DOPause() { isPlaying = false; }
         // As in DOTween: back to the start, and paused.
         public void DORewind() { position = 0f; isPlaying = false; }

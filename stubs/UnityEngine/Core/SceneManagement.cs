@@ -6,14 +6,12 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public int buildIndex { get { return EngineInternal.s_SceneNames.IndexOf(name); } }
     }
 
     public static class SceneManager
     {
         public static void LoadScene(string sceneName) { EngineInternal.LoadScene(sceneName); }
         public static void LoadScene(int sceneBuildIndex) { EngineInternal.LoadScene(EngineInternal.s_SceneNames[sceneBuildIndex]); }
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return EngineInternal.LoadScene(sceneName); }
         public static Scene GetActiveScene() { return new Scene { name = EngineInternal.s_LoadedScene }; }
     }
 }

@@ -34,7 +34,6 @@ namespace UnityEngine
         public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
 
         // Host-facing record of PlayOneShot.
         [NonSerialized] public AudioClip lastOneShot;

@@ -18,9 +18,6 @@ namespace UnityEngine
             set { m_Vertices = value == null ? new Vector3[0] : (Vector3[])value.Clone(); }
         }
 
-        public int vertexCount { get { return m_Vertices.Length; } }
-        public int subMeshCount { get { return m_SubMeshes.Count; } }
-
         // All submeshes' triangles; setting makes a single submesh.
         public int[] triangles
         {

@@ -1,12 +1,9 @@
 // Stand-in for Unity's UnityEngine.NavMeshAgent (Unity 5 namespace): keeps its destination and
-// settings; there is no navmesh, so the desired velocity points straight at the destination.
-using System;
-
+// settings; there is no navmesh.
 namespace UnityEngine
 {
     public class NavMeshAgent : Behaviour
     {
-        [NonSerialized] bool m_HasDestination;
         Vector3 m_Destination;
 
         public bool updatePosition { get; set; } = true;
@@ -18,17 +15,7 @@ namespace UnityEngine
         public bool SetDestination(Vector3 target)
         {
             m_Destination = target;
-            m_HasDestination = true;
             return true;
-        }
-
-        public Vector3 desiredVelocity
-        {
-            get
-            {
-                Vector3 d = m_Destination - transform.position;
-                return m_HasDestination && d.magnitude > 1e-4f ? d.normalized * speed : Vector3.zero;
-            }
         }
     }
 }

@@ -13,8 +13,6 @@ namespace UnityEngine.Events
         List<UnityAction> m_Calls;
 
         public void AddListener(UnityAction call) { (m_Calls ?? (m_Calls = new List<UnityAction>())).Add(call); }
-        public void RemoveListener(UnityAction call) { if (m_Calls != null) m_Calls.Remove(call); }
-        public void RemoveAllListeners() { if (m_Calls != null) m_Calls.Clear(); }
 
         public void Invoke()
         {
