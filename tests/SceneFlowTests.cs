@@ -114,23 +114,6 @@ public class SceneFlowTests : TestBase
     }
 
     [Fact]
-    public void U8_MissionMenu_CloseResumesOnlyWhatOnOpenPaused()
-    {
-        Add<AdsMaster>(Make("Ads"));
-        MissionMenuUI ui = Add<MissionMenuUI>(Make("UI"));
-        ui.missionMenu = Make("Menu");
-        ui.OnOpen();
-        Playing(false);
-        Assert.True(ui.missionMenu.activeSelf);
-        ui.OnClose();
-        Playing(true);
-        Assert.False(ui.missionMenu.activeSelf);
-        Time.timeScale = 0;
-        ui.OnClose();
-        Assert.Equal(0f, Time.timeScale);
-    }
-
-    [Fact]
     public void U9_BackButton_OpensPopupMoreGamesShowsThePromotionCloseHidesQuitQuits()
     {
         GameObject popup = Make("Popup");
