@@ -210,6 +210,9 @@ public class HelicopterBikeTests : TestBase
         a.controller = car;
         a.playerMesh = rider.GetComponent<SkinnedMeshRenderer>();
         a.targetTransform = Child(bike, "Lean").transform;
+        a.leftHandPos = Child(bike, "LeftGrip").transform;
+        a.rightHandPos = Child(bike, "RightGrip").transform;
+        a.rightHandPos.localPosition = new Vector3(0.3f, 1, 0.5f);
         WheelFollow wheel = Add<WheelFollow>(Child(bike, "Wheel"));
         wheel.transform.localEulerAngles = new Vector3(0, 20, 0);
         wheel.target = a.targetTransform;
@@ -221,6 +224,8 @@ public class HelicopterBikeTests : TestBase
         CrossPlatformInputManager.SetAxis("Vertical", 1);
         Run(0.4f);
         Assert.True(a.playerMesh.enabled && anim.enabled);
+        Assert.Equal(1f, anim.GetIKPositionWeight(AvatarIKGoal.RightHand));
+        Assert.Equal(a.rightHandPos.position, anim.GetIKPosition(AvatarIKGoal.RightHand));
         Assert.Equal(0f, anim.GetFloat("right"));
         Run(1.5f);
         Assert.Equal(1f, anim.GetFloat("right"));

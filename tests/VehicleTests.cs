@@ -167,8 +167,12 @@ public class VehicleTests : TestBase
         Assert.Equal(rt.PlayerRadio.CurrStationId, carRadio.CurrStationId);
         Assert.Equal(0.8f, carRadio.GetVolume());
         Assert.Equal(0f, CrossPlatformInputManager.GetAxis("Vertical"));
+        AxisCarController left = driven.GetComponent<AxisCarController>();
+        float speed = left.GetSpeed();
         Run(1);
-        Assert.False(driven.GetComponent<AxisCarController>().inputEnabled);
+        Assert.False(left.inputEnabled);
+        Assert.Equal(0f, left.throttle);
+        Assert.True(left.GetSpeed() < speed);
         NoScriptErrors();
     }
 
@@ -225,6 +229,8 @@ public class VehicleTests : TestBase
         data.heliCam.fogColor = Color.green;
         ApacheUserController controller = Add<ApacheUserController>(heli);
         GameObject trigger = Trigger(heli);
+        Add<BoxCollider>(heli);
+        Make("Pad", typeof(BoxCollider)).transform.position = new Vector3(0, -1, 0);
         EnterAt(new Vector3(2, 0, 0));
         Assert.True(controller.GetIsDriving());
         Assert.Equal(Vector3.one, Scale("HeliPanel"));
@@ -300,12 +306,7 @@ public class VehicleTests : TestBase
     public void V6_CarDamageAndExplosions()
     {
         Scene();
-        CarStats mine = Traffic(Vector3.zero), other = Traffic(new Vector3(8, 0, 0));
-        CarHealth health = other.GetComponent<CarHealth>();
-        health.maxHealth = 25;
-        SetField(health, "crimeValue", 40f);
-        other.GetComponent<TrafficCar>().DestroyTime = 2;
-        CarManager.instance.spawnedCount = 2;
+        CarStats mine = Traffic(Vector3.zero);
         GameObject ram = Make("Ram", typeof(Rigidbody), typeof(BoxCollider));
         ram.tag = "Car";
         ram.GetComponent<Rigidbody>().useGravity = false;
@@ -313,6 +314,13 @@ public class VehicleTests : TestBase
         ram.transform.position = new Vector3(9.5f, 0, 0);
         ram.SetActive(false);
         EnterAt(new Vector3(2, 0, 0));
+        // Made just before the first ram, so the ram's contact comes in the car's first frame.
+        CarStats other = Traffic(new Vector3(8, 0, 0));
+        CarHealth health = other.GetComponent<CarHealth>();
+        health.maxHealth = 25;
+        SetField(health, "crimeValue", 40f);
+        other.GetComponent<TrafficCar>().DestroyTime = 2;
+        CarManager.instance.spawnedCount = 2;
         void Knock() { ram.SetActive(true); Run(0.04f); ram.SetActive(false); Run(0.04f); }
 
         Knock();

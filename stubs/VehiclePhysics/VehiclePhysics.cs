@@ -15,6 +15,7 @@ public class AxisCarController : MonoBehaviour
     public float wheelBase = 2.6f;            // m
 
     float speed;                              // m/s along forward
+    bool hadInput;
     Rigidbody body;
 
     void Awake() { body = GetComponent<Rigidbody>(); }
@@ -32,6 +33,8 @@ public class AxisCarController : MonoBehaviour
     {
         if (inputEnabled)
             Move(CrossPlatformInputManager.GetAxis("Horizontal"), CrossPlatformInputManager.GetAxis("Vertical"));
+        else if (hadInput) Move(0f, 0f);      // input switched off: the car is let go
+        hadInput = inputEnabled;
         float dt = Time.fixedDeltaTime;
         bool physical = body != null && !body.isKinematic;
         if (physical) speed = Vector3.Dot(body.velocity, transform.forward);

@@ -73,7 +73,7 @@ namespace UnityEngine
         }
 
         // ---- messages
-        sealed class Messages { public MethodInfo Awake, OnEnable, Start, Update, FixedUpdate, LateUpdate, OnDisable, OnDestroy, OnApplicationQuit; }
+        sealed class Messages { public MethodInfo Awake, OnEnable, Start, Update, FixedUpdate, LateUpdate, OnDisable, OnDestroy, OnApplicationQuit, OnAnimatorIK; }
         static readonly Dictionary<Type, Messages> s_Messages = new Dictionary<Type, Messages>();
         static readonly Dictionary<(Type, string, int), MethodInfo> s_Methods = new Dictionary<(Type, string, int), MethodInfo>();
 
@@ -97,6 +97,7 @@ namespace UnityEngine
                     Awake = FindMethod(t, "Awake", 0), OnEnable = FindMethod(t, "OnEnable", 0), Start = FindMethod(t, "Start", 0),
                     Update = FindMethod(t, "Update", 0), FixedUpdate = FindMethod(t, "FixedUpdate", 0), LateUpdate = FindMethod(t, "LateUpdate", 0),
                     OnDisable = FindMethod(t, "OnDisable", 0), OnDestroy = FindMethod(t, "OnDestroy", 0), OnApplicationQuit = FindMethod(t, "OnApplicationQuit", 0),
+                    OnAnimatorIK = FindMethod(t, "OnAnimatorIK", 1),
                 };
             return m;
         }
@@ -346,6 +347,10 @@ namespace UnityEngine
                 s_Time += dt;
                 // Scripts that exist when the frame begins take part in it; the ones made during it start next frame.
                 MonoBehaviour[] snap = s_Behaviours.ToArray();
+                // Start comes before the script's first physics step and message.
+                Time.deltaTime = dt;
+                foreach (MonoBehaviour mb in snap)
+                    if (!mb.m_Started && Runs(mb)) { mb.m_Started = true; Call(mb, Msgs(mb).Start); }
                 float fdt = Time.fixedDeltaTime;
                 s_FixedAcc += dt;
                 while (fdt > 0f && s_FixedAcc + 1e-6 >= fdt)
@@ -356,11 +361,13 @@ namespace UnityEngine
                     Physics.Simulate(fdt);
                 }
                 Time.deltaTime = dt;
-                foreach (MonoBehaviour mb in snap)
-                    if (!mb.m_Started && Runs(mb)) { mb.m_Started = true; Call(mb, Msgs(mb).Start); }
                 foreach (MonoBehaviour mb in snap) if (mb.m_Started && Runs(mb)) Call(mb, Msgs(mb).Update);
                 RunCoroutines(false);
                 RunInvokes();
+                // The animation pass: the IK callback of base layer 0, on objects whose Animator is enabled.
+                foreach (MonoBehaviour mb in snap)
+                    if (Msgs(mb).OnAnimatorIK != null && mb.m_Started && Runs(mb) && mb.GetComponent<Animator>() is Animator a && a.enabled)
+                        Call(mb, Msgs(mb).OnAnimatorIK, new object[] { 0 });
                 foreach (MonoBehaviour mb in snap) if (mb.m_Started && Runs(mb)) Call(mb, Msgs(mb).LateUpdate);
                 Renderer.UpdateVisibility();
                 RunCoroutines(true);
