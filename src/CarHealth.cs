@@ -82,11 +82,9 @@ public class CarHealth : MonoBehaviour, IDamageable
 		// twice.
 		if (parent.health <= 0 && !parent.hasExploded)
 		{
-			// If the player is driving this car, they are ejected before the car goes away.
-			if(parent.gameObject.GetComponent<AxisCarController>() != null && parent.gameObject.GetComponent<AxisCarController>().inputEnabled)
-			{
-				PlayerManager.instance.ExitVehicleExplosion();
-			}
+			// If the player is driving this car, they are ejected once its explosion has done its
+			// damage, so it does not reach them.
+			bool playerInside = parent.gameObject.GetComponent<AxisCarController>() != null && parent.gameObject.GetComponent<AxisCarController>().inputEnabled;
 
 			parent.health = 0;
 
@@ -124,6 +122,11 @@ public class CarHealth : MonoBehaviour, IDamageable
 			parent.hasExploded = true;
 
 			ExplosionDamage();
+
+			if (playerInside)
+			{
+				PlayerManager.instance.ExitVehicleExplosion();
+			}
 		}
 
 		AssignParentsValues();

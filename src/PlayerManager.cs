@@ -2,10 +2,10 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// Sits on the player. Keeps money and EXP (saved in PlayerPrefs), the hidden package count and
-/// the vehicle the player is in.
+/// Sits on the player. Keeps money and EXP (saved in PlayerPrefs), the hidden package count,
+/// the vehicle the player is in and the player's health.
 /// </summary>
-public class PlayerManager : MonoBehaviour
+public class PlayerManager : MonoBehaviour, IDamageable
 {
     public static PlayerManager instance;
 
@@ -17,6 +17,7 @@ public class PlayerManager : MonoBehaviour
     // A mission's EXP is baseEXP times its multiplier, e.g. a race (0.75) gives 75.
     public int baseEXP = 100;
     public float reloadDelay = 3f;
+    public float health = 100f;
 
     public int hiddenPackages;
     public int collectedPackages;
@@ -90,6 +91,36 @@ public class PlayerManager : MonoBehaviour
         if (enterVehicle == null)
             enterVehicle = FindObjectOfType<PlayerEnterVehicle>();
         enterVehicle.OnExitButton();
+    }
+
+    /// <summary>
+    /// A hit plays the player's hit sound; the one that takes the last health plays the death sound
+    /// and reloads the scene. Hits after death do nothing.
+    /// </summary>
+    public void Damage(float amount, Vector3 hitPos, bool useHit, Vector3 lookAt)
+    {
+        if (!IsAlive())
+            return;
+        health -= amount;
+        PlayerSounds sounds = GetComponent<PlayerSounds>();
+        if (IsAlive())
+            sounds.PlayHitSound();
+        else
+        {
+            sounds.PlayDeadSound();
+            ReloadScene();
+        }
+    }
+
+    public bool IsAlive()
+    {
+        return health > 0;
+    }
+
+    // Hurting the player is not a crime.
+    public float CrimeValue()
+    {
+        return 0;
     }
 
     /// <summary>

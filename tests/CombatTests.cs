@@ -2,6 +2,7 @@ using System.Linq;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class CombatTests : TestBase
@@ -148,27 +149,43 @@ public class CombatTests : TestBase
     }
 
     [Fact]
-    public void C5_PlayerSounds_HitsNeverOverlapDeathAlwaysPlays()
+    public void C5_PlayerSounds_EnemyShotsHurtThePlayerAndTheKillingShotReloads()
     {
-        GameObject player = Make("Player", typeof(AudioSource), typeof(PlayerSounds));
-        PlayerSounds sounds = player.GetComponent<PlayerSounds>();
         AudioClip hit = AudioClip.Create("hit", 44100, 1, 44100, false), dead = AudioClip.Create("dead", 100, 1, 44100, false);
-        sounds.Hitsounds = new[] { hit, hit };
-        sounds.DeadSound = dead;
+        GameObject player = null;
+        Engine.RegisterScene("Street", () =>
+        {
+            player = Make("Player", typeof(CapsuleCollider), typeof(AudioSource), typeof(PlayerSounds), typeof(PlayerManager));
+            player.GetComponent<PlayerSounds>().Hitsounds = new[] { hit, hit };
+            player.GetComponent<PlayerSounds>().DeadSound = dead;
+        });
+        SceneManager.LoadScene("Street");
+        GameObject first = player;
+        PlayerManager manager = player.GetComponent<PlayerManager>();
         AudioSource source = player.GetComponent<AudioSource>();
-        Run();
-        sounds.PlayHitSound();
-        sounds.PlayHitSound();
+        AIController enemy = Enemy("Enemy", new Vector3(0, 0, 10), 100);
+        AIWeapon gun = Child(enemy.gameObject, "Gun", typeof(AIWeapon)).GetComponent<AIWeapon>();
+        gun.transform.localPosition = Vector3.up;
+        // The enemy's tree shoots every fireRate (0.5 s) by itself; the first shot comes in the first frame.
+        Add<BehaviorTree>(enemy.gameObject).tasks.Add(new ShootAction { target = player });
+        Run(0.1f);
+        Assert.Equal(90, manager.health);
         Assert.Equal(1, source.oneShotCount);
-        sounds.PlayDeadSound();
+        Assert.Same(hit, source.lastOneShot);
+        Run(1f);
+        Assert.Equal(70, manager.health);
+        Assert.Equal(1, source.oneShotCount);
+        gun.damage = 70;
+        Run(0.5f);
+        Assert.False(manager.IsAlive());
         Assert.Equal(2, source.oneShotCount);
         Assert.Same(dead, source.lastOneShot);
-        Run(1.2f);
-        sounds.PlayHitSound();
+        Run(1f);
+        Assert.Equal(0, manager.health);
         Assert.Equal(2, source.oneShotCount);
-        Run(0.2f);
-        sounds.PlayHitSound();
-        Assert.Equal(3, source.oneShotCount);
+        Run(2.5f);
+        Assert.True(first == null && player != null);
+        Assert.True(player.GetComponent<PlayerManager>().IsAlive());
         NoScriptErrors();
     }
 }

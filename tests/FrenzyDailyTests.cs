@@ -46,6 +46,7 @@ public class FrenzyDailyTests : TestBase
     {
         player = Make("Player", typeof(PlayerManager), typeof(Animator), typeof(CapsuleCollider));
         player.tag = "Player";
+        player.transform.position = new Vector3(0, 0, -100); // out of reach of the targets' explosions
         Make("AdsAgent", typeof(AdsAgent));
         Make("Managers", typeof(MissionManager), typeof(AnalyticsHandler), typeof(SoundManager), typeof(PedestrianManager),
             typeof(CarManager), typeof(SpatialGrid), typeof(NodeNetwork));

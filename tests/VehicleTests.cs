@@ -338,6 +338,7 @@ public class VehicleTests : TestBase
         Assert.Equal(2, Object.FindObjectsOfType<RemoveOnInvisible>().Length);
         Assert.True(mine.SpawnedCar == null);
         Assert.False(PlayerManager.instance.IsDriving());
+        Assert.True(PlayerManager.instance.IsAlive());
         Assert.Equal(Vector3.one, Scale("WalkingPanel"));
         Run(1);
         Knock();
