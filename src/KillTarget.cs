@@ -94,7 +94,8 @@ public class KillTarget : Mission
         carScript.MoveSpeed     = UnityEngine.Random.Range(5f, 10f);
         carScript.Init();
         carScript.CannotDestroy = true;
-        // The player cannot enter the target car until SetNewLocation allows it again.
+        // The player cannot enter the target car, nor does it leave traffic, until SetNewLocation
+        // releases it.
         carScript.CanEnter = false;
         SetObjective();
     }
@@ -126,7 +127,10 @@ public class KillTarget : Mission
         if(killTarget.GetComponent<TrafficCar>() != null)
         {
             killTarget.GetComponent<TrafficCar>().CanEnter = true;
+            killTarget.GetComponent<TrafficCar>().CannotDestroy = false;
         }
+        if (killTarget.GetComponent<Pedestrian>() != null)
+            killTarget.GetComponent<Pedestrian>().CannotDestroy = false;
     }
 
     public int generateRandomNumber(int min, int max)

@@ -201,10 +201,6 @@ public class Target : MonoBehaviour
 				targetObject.GetComponent<Pedestrian>().CannotDestroy = false;
 			}
         }
-		if (targetObject.GetComponent<Pedestrian>() != null)
-		{
-			targetObject.GetComponent<Pedestrian>().CannotDestroy = true;
-		}
 
 		// A car driven with usingUnityCar takes damage on its AxisCarController child, so health
 		// is read from there. newTarget makes that switch happen only once.

@@ -409,7 +409,17 @@ public class ObjectiveMissionTests : TestBase
         Assert.True(k.missionEnabler.gameObject.activeInHierarchy);
         Assert.Null(Object.FindObjectOfType<Target>());
         if (car) Assert.True(t.GetComponent<TrafficCar>().CanEnter);
+        Assert.False(Marked(t));
+        player.transform.position = new Vector3(0, 0, -5000); // the camera follows, and the city is out of its view
+        Run(10);
+        Assert.False(t.activeSelf);
         NoScriptErrors();
+    }
+
+    // A kill target is kept out of its pool while the mission runs.
+    static bool Marked(GameObject t)
+    {
+        return t.GetComponent<TrafficCar>() ? t.GetComponent<TrafficCar>().CannotDestroy : t.GetComponent<Pedestrian>().CannotDestroy;
     }
 
     [Fact]
@@ -423,6 +433,7 @@ public class ObjectiveMissionTests : TestBase
         Assert.False(OnMission || k.objectiveText.gameObject.activeSelf);
         Assert.Null(Object.FindObjectOfType<Target>());
         Assert.True(k.missionEnabler.gameObject.activeInHierarchy);
+        Assert.False(Marked(k.killTarget));
         Shoot(k.killTarget);
         Assert.Equal(0, Money);
         Assert.False(k.killTargetPanel.activeSelf);
