@@ -30,16 +30,20 @@ public class DailyMissionStarter : MonoBehaviour
 
     public void CheckStatus(bool endMission)
     {
-        // Acts only when missions are being re-enabled. ItemIcon is set only if SetIcon ran in
-        // Start.
+        // Acts only when missions are being re-enabled: an open spot shows its map icon and a won
+        // one hides it. A spot won when the scene started gets its icon here.
         if (endMission)
         {
             gameObject.SetActive(!PlayerPrefsHelper.GetBool("DailyWon"+DailyMissionType));
+            if (ItemIcon == null)
+                SetIcon();
             if (gameObject.activeSelf)
             {
-                ItemIcon.GetComponent<MapIcon>().SetInvisible();
+                ItemIcon.GetComponent<MapIcon>().SetVisible();
                 dailyTimer.CheckMission();
             }
+            else
+                ItemIcon.GetComponent<MapIcon>().SetInvisible();
         }
     }
 

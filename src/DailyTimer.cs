@@ -150,9 +150,9 @@ public class DailyTimer : MonoBehaviour
         {
             if (Missions[i] != null)
             {
-                Missions[i].WonDaily = false;
-                // WonDaily was just set to false, so this hides the mission object.
-                Missions[i].gameObject.SetActive(Missions[i].WonDaily);
+                Missions[i].missionEnabler.dailyWon = false;
+                // dailyWon was just set to false, so this hides the mission object.
+                Missions[i].gameObject.SetActive(Missions[i].missionEnabler.dailyWon);
             }
         }
 

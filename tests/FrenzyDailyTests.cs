@@ -154,7 +154,7 @@ public class FrenzyDailyTests : TestBase
     void KillAllTargets()
     {
         var kills = new List<(IDamageable, Text)>();
-        foreach (GameObject g in kf.targetAI)
+        foreach (GameObject g in kf.targetAI.Where(g => g.activeSelf)) // an earlier frenzy's enemies stay in the list, put away
             kills.Add((g.GetComponent<AIController>(), kf.AIText));
         for (int i = 0; i < Total(kf.pedestrianText); i++)
         {
@@ -267,6 +267,34 @@ public class FrenzyDailyTests : TestBase
         Assert.False(PlayerPrefsHelper.GetBool("DailyWon3"));
         Assert.True(spots.All(s => s.gameObject.activeSelf) && buttons[3].activeSelf);
         Assert.Equal(DateTime.Today.Year, PlayerPrefs.GetInt("LastDailyYear"));
+
+        // The spot of type 0 was won earlier today when the scene loads; the frenzy is won as a daily,
+        // then the next day comes during play: the frenzy pays as a daily again, and when it ends the
+        // open spots show on the map and the won one does not.
+        PlayerPrefsHelper.SetBool("DailyWon0", true);
+        SceneManager.LoadScene("Chicago");
+        Run(0.1f);
+        spot = spots.First(s => s.DailyMissionType == 3);
+        player.transform.position = spot.transform.position;
+        Run(0.1f);
+        kf.StartMission();
+        KillAllTargets();
+        Assert.Equal(1200, Money());
+        PlayerPrefs.SetInt("LastDailyYear", 2000);
+        Run(60);
+        Assert.False(PlayerPrefsHelper.GetBool("DailyWon3"));
+        MissionChecker mc = Ui<MissionChecker>("Checker");
+        mc.missionPanel = Off("Missions");
+        mc.AbortPanel = Off("Abort");
+        mc.DailyMissionTracker(kf.gameObject);
+        UnityEngine.Random.InitState(2); // three new enemies, none of the pooled targets killed before
+        kf.StartMission();
+        KillAllTargets();
+        Assert.Equal(1800, Money());
+        Assert.Equal(600, Exp());
+        Assert.True(spots.All(s => s.gameObject.activeSelf == (s != spot)));
+        Assert.All(kf.map.icons.Where(i => spots.Contains(i.target.GetComponent<DailyMissionStarter>())), i => Assert.Equal(i.target == spot.transform ? 0 : 1, i.color.a));
+        Assert.Equal(5, kf.map.icons.Count(i => i.target.GetComponent<DailyMissionStarter>()));
         NoScriptErrors();
     }
 
