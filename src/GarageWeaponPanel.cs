@@ -237,6 +237,7 @@ public class GarageWeaponPanel : MonoBehaviour {
 			        weaponLocked[currentWeapon + 1] = false;
                 }
 				weaponPurchaseButton.SetActive(false);
+				weaponPurchaseButtonGold.SetActive(false);
 
                 AnalyticsHandler.instance.LogEvent("Item Purchased Cash", "Weapon: " + weaponNames[currentWeapon] + ", $" + (int)weaponPrices[currentWeapon].x);
             }
@@ -275,6 +276,7 @@ public class GarageWeaponPanel : MonoBehaviour {
 	            weaponLocked[currentWeapon + 1] = false;
 	        }
 	        weaponPurchaseButton.SetActive(false);
+	        weaponPurchaseButtonGold.SetActive(false);
 	        AnalyticsHandler.instance.LogEvent("Item Purchased Gold", "Weapon: " + weaponNames[currentWeapon] + ", " + (int)weaponPrices[currentWeapon].y + " Gold");
 
             for (int i = 0; i < weapons.Length; i++)

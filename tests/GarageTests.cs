@@ -210,12 +210,14 @@ public class GarageTests : TestBase
         w.SetPurchasedWeapons(true);
         Assert.Equal(700, Money);
         Assert.True(PlayerPrefsHelper.GetBool("ownedWeapons1"));
+        Assert.False(ui["ButtonPurchaseWeapon"].activeSelf || ui["ButtonPurchaseWeaponGold"].activeSelf);
         Assert.False(w.weaponButtons[2].transform.GetChild(1).gameObject.activeSelf);
         w.OnSelect(2);
         Assert.Equal("4", Price("ButtonPurchaseWeaponGold"));
         w.SetPurchasedWeaponsGold();
         Assert.Equal(6, Gold);
         Assert.True(PlayerPrefsHelper.GetBool("ownedWeapons2"));
+        Assert.False(ui["ButtonPurchaseWeapon"].activeSelf || ui["ButtonPurchaseWeaponGold"].activeSelf);
 
         WeaponSelectScroll scroll = Add<WeaponSelectScroll>(Make("Scroll"));
         scroll.scrollPanel = (RectTransform)Make("Panel", typeof(RectTransform)).transform;
