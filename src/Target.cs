@@ -196,10 +196,6 @@ public class Target : MonoBehaviour
 			objectiveText.gameObject.SetActive(false);
 			missionStarter.SetNewLocation();
 			ReloadIcons();
-			if (targetObject.GetComponent<Pedestrian>() != null)
-			{
-				targetObject.GetComponent<Pedestrian>().CannotDestroy = false;
-			}
         }
 
 		// A car driven with usingUnityCar takes damage on its AxisCarController child, so health
