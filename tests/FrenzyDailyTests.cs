@@ -18,6 +18,13 @@ public class FrenzyDailyTests : TestBase
 
     static GameObject Off(string name) { GameObject g = Make(name); g.SetActive(false); return g; }
     static T Ui<T>(string name) where T : Component { return Make(name, typeof(T)).GetComponent<T>(); }
+    static MissionChecker Checker()
+    {
+        MissionChecker mc = Ui<MissionChecker>("Checker");
+        mc.missionPanel = Off("Missions");
+        mc.AbortPanel = Off("Abort");
+        return mc;
+    }
     static int Money() { return PlayerPrefs.GetInt(PlayerManager.MoneyKey); }
     static int Exp() { return PlayerPrefs.GetInt(PlayerManager.EXPKey); }
     static int Left(Text t) { return int.Parse(t.text.Split('/')[0]); }
@@ -283,9 +290,7 @@ public class FrenzyDailyTests : TestBase
         PlayerPrefs.SetInt("LastDailyYear", 2000);
         Run(60);
         Assert.False(PlayerPrefsHelper.GetBool("DailyWon3"));
-        MissionChecker mc = Ui<MissionChecker>("Checker");
-        mc.missionPanel = Off("Missions");
-        mc.AbortPanel = Off("Abort");
+        MissionChecker mc = Checker();
         mc.DailyMissionTracker(kf.gameObject);
         UnityEngine.Random.InitState(2); // three new enemies, none of the pooled targets killed before
         kf.StartMission();
@@ -304,9 +309,7 @@ public class FrenzyDailyTests : TestBase
         foreach (int i in new[] { 0, 1, 2, 4 })
             PlayerPrefsHelper.SetBool("DailyWon" + i, true);
         Scene();
-        MissionChecker mc = Ui<MissionChecker>("Checker");
-        mc.missionPanel = Off("Missions");
-        mc.AbortPanel = Off("Abort");
+        MissionChecker mc = Checker();
         Run(0.1f);
         mc.DailyMissionTracker(kf.gameObject);
         Assert.True(kf.missionEnabler.isDaily && kf.gameObject.activeSelf);
