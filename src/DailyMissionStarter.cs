@@ -22,7 +22,7 @@ public class DailyMissionStarter : MonoBehaviour
         DailyMissionType = PlayerPrefs.GetInt("DailyMissionType" + index);
         //Die ID des Daily Missions hat sich geändert deshalb muss so vorgegangen werden um zu prüfen,
         //ob man schonmal gewonnen hat
-        gameObject.SetActive(!PlayerPrefsHelper.GetBool("DailyWon"+DailyMissionType));
+        gameObject.SetActive(gameObject.activeSelf && !PlayerPrefsHelper.GetBool("DailyWon"+DailyMissionType));
         // Only starters whose mission type has not been won get a map icon.
         if (gameObject.activeSelf)
             SetIcon();
@@ -34,7 +34,7 @@ public class DailyMissionStarter : MonoBehaviour
         // one hides it. A spot won when the scene started gets its icon here.
         if (endMission)
         {
-            gameObject.SetActive(!PlayerPrefsHelper.GetBool("DailyWon"+DailyMissionType));
+            gameObject.SetActive(PlayerPrefs.HasKey("DailyMissionType" + index) && !PlayerPrefsHelper.GetBool("DailyWon"+DailyMissionType));
             if (ItemIcon == null)
                 SetIcon();
             if (gameObject.activeSelf)

@@ -304,6 +304,24 @@ public class FrenzyDailyTests : TestBase
     }
 
     [Fact]
+    public void M8_DailyMissions_ASpotWithNoSavedTypeStaysHidden()
+    {
+        Engine.RegisterScene("Chicago", () => { Scene(); Daily(); });
+        SceneManager.LoadScene("Chicago");
+        Run(0.1f);
+        PlayerPrefs.DeleteKey("DailyMissionType4");
+        SceneManager.LoadScene("Chicago");
+        Run(0.1f);
+        Assert.False(spots[4].gameObject.activeSelf);
+        kf.StartMission();
+        MissionManager.instance.Abort();
+        Run(0.1f);
+        Assert.Equal(4, spots.Count(s => s.gameObject.activeSelf));
+        Assert.False(spots[4].gameObject.activeSelf);
+        NoScriptErrors();
+    }
+
+    [Fact]
     public void M8_DailyMissions_FifthDailyWinPaysTheAllFiveBonus()
     {
         foreach (int i in new[] { 0, 1, 2, 4 })
