@@ -148,6 +148,7 @@ public class DropPoint : MonoBehaviour
                         this.rewardText.GetComponent<Text>().text = "$1300";
                     }
                     PlayerManager.instance.GiveMoney(1300);
+                    PlayerPrefs.SetInt("lastCashReward", 1300); //For Ad
                     PlayerManager.instance.GiveEXP(PlayerManager.instance.CalculateEXP(4.0f * EXPmultiplier));
                 }
                 else
@@ -161,9 +162,9 @@ public class DropPoint : MonoBehaviour
                         this.rewardText.GetComponent<Text>().text = "$300";
                     }
                     PlayerManager.instance.GiveMoney(300);
+                    PlayerPrefs.SetInt("lastCashReward", 300); //For Ad
                     PlayerManager.instance.GiveEXP(PlayerManager.instance.CalculateEXP(2.0f * EXPmultiplier));
                 }
-                PlayerPrefs.SetInt("lastCashReward", 300); //For Ad
             }
             else
             {

@@ -351,6 +351,7 @@ public class KillFrenzy : Mission
                 if (rewardText != null)
                     rewardText.GetComponent<Text>().text = "$1600";
                 PlayerManager.instance.GiveMoney(1600);
+                PlayerPrefs.SetInt("lastCashReward", 1600);
                 PlayerManager.instance.GiveEXP(PlayerManager.instance.CalculateEXP(4 * EXPmultiplier));
                 
             }
@@ -361,9 +362,9 @@ public class KillFrenzy : Mission
                 if (rewardText != null)
                     rewardText.GetComponent<Text>().text = "$600";
                 PlayerManager.instance.GiveMoney(600);
+                PlayerPrefs.SetInt("lastCashReward", 600);
                 PlayerManager.instance.GiveEXP(PlayerManager.instance.CalculateEXP(2 * EXPmultiplier));
             }
-            PlayerPrefs.SetInt("lastCashReward", 600);
         }
         else
         {

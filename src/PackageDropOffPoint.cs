@@ -123,6 +123,7 @@ public class PackageDropOffPoint : MonoBehaviour
 						rewardText.GetComponent<UnityEngine.UI.Text>().text = "$1265";
 					}
 					PlayerManager.instance.GiveMoney(1265);
+					PlayerPrefs.SetInt("lastCashReward", 1265);
 					PlayerManager.instance.GiveEXP(
 						PlayerManager.instance.CalculateEXP
 						(4f * EXPmultiplier)
@@ -140,12 +141,12 @@ public class PackageDropOffPoint : MonoBehaviour
 						rewardText.GetComponent<UnityEngine.UI.Text>().text = "$265";
 					}
 					PlayerManager.instance.GiveMoney(265);
+					PlayerPrefs.SetInt("lastCashReward", 265);
 					PlayerManager.instance.GiveEXP(
 						PlayerManager.instance.CalculateEXP
 						(2f * EXPmultiplier)
 					);
 				}
-				PlayerPrefs.SetInt("lastCashReward", 265);
 			}
 			else
 			{

@@ -191,6 +191,7 @@ public class RaceMission : Mission
                     this.rewardText.GetComponent<Text>().text = "$1420";
                 }
                 PlayerManager.instance.GiveMoney(1420);
+                PlayerPrefs.SetInt("lastCashReward", 1420); //For Ad
                 PlayerManager.instance.GiveEXP(PlayerManager.instance.CalculateEXP(4.0f * EXPmultiplier));
             }
             else
@@ -204,9 +205,9 @@ public class RaceMission : Mission
                     this.rewardText.GetComponent<Text>().text = "$420";
                 }
                 PlayerManager.instance.GiveMoney(420);
+                PlayerPrefs.SetInt("lastCashReward", 420); //For Ad
                 PlayerManager.instance.GiveEXP(PlayerManager.instance.CalculateEXP(2.0f * EXPmultiplier));
             }
-            PlayerPrefs.SetInt("lastCashReward", 420); //For Ad
         }
         else
         {

@@ -143,6 +143,7 @@ public class Target : MonoBehaviour
 						rewardText.GetComponent<Text>().text = "$1270";
 					}
 					PlayerManager.instance.GiveMoney(1270);
+					PlayerPrefs.SetInt("lastCashReward", 1270);
 					PlayerManager.instance.GiveEXP(
 						PlayerManager.instance.CalculateEXP
 						(4f * EXPmultiplier)
@@ -160,12 +161,12 @@ public class Target : MonoBehaviour
 						rewardText.GetComponent<Text>().text = "$270";
 					}
 					PlayerManager.instance.GiveMoney(270);
+					PlayerPrefs.SetInt("lastCashReward", 270);
 					PlayerManager.instance.GiveEXP(
 						PlayerManager.instance.CalculateEXP
 						(2f * EXPmultiplier)
 					);
 				}
-				PlayerPrefs.SetInt("lastCashReward", 270);
 			}
 			else
 			{
