@@ -8,8 +8,9 @@ public class GarreroAddColliders : MonoBehaviour {
 
 	void Awake()
     {
-		// Destroys this whole object as soon as it wakes.
-		Destroy (gameObject);
+		// At play time the tool removes itself and leaves the object and its colliders; in edit mode it stays.
+		if (Application.isPlaying)
+			Destroy (this);
     }
 
 	// Update is called once per frame

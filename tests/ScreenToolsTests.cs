@@ -188,6 +188,9 @@ public class ScreenToolsTests : TestBase
         foreach (string n in new[] { "Collider_Box", "Collider_Mesh", "Collider_Cap", "Window" })
             Child(building, n, typeof(MeshFilter), typeof(MeshRenderer));
         adder.GenerateColliders();
+        building.SetActive(true);
+        Run();
+        Assert.True(building && !adder);
         Type[] kinds = { typeof(BoxCollider), typeof(MeshCollider), typeof(CapsuleCollider), null };
         for (int i = 0; i < 4; i++)
         {

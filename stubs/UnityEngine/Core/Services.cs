@@ -79,6 +79,7 @@ namespace UnityEngine
     public static class Application
     {
         public static bool isEditor { get { return false; } }
+        public static bool isPlaying { get { return true; } }
         // Host-settable; the stand-in has no network, so it starts NotReachable.
         public static NetworkReachability internetReachability { get; set; }
         // Set by Quit (after OnApplicationQuit went to the scripts); the host decides to stop.
