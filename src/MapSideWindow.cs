@@ -60,12 +60,14 @@ public class MapSideWindow : MonoBehaviour
 
     public void AutoOpen()
     {
+        StopCoroutine("doClose");
         if(gameObject.activeInHierarchy)
             StartCoroutine("doOpen");
     }
 
     public void AutoClose()
     {
+        StopCoroutine("doOpen");
         if (gameObject.activeInHierarchy)
             StartCoroutine("doClose");
     }

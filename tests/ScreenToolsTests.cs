@@ -86,6 +86,11 @@ public class ScreenToolsTests : TestBase
         side.AutoClose();
         Run(0.4f);
         Assert.Equal(-300, side.myParent.anchoredPosition.x);
+        side.AutoOpen();
+        Run(0.1f);
+        side.AutoClose();
+        Run(0.4f);
+        Assert.Equal(-300, side.myParent.anchoredPosition.x);
         NoScriptErrors();
     }
 
