@@ -23,14 +23,14 @@ public class MapZoom : MonoBehaviour
 
         if (ZoomState == 0)
         {
-            nextScale = currentScale + zoomStep;
+            nextScale = Mathf.Clamp(currentScale + zoomStep, minScale, maxScale);
             // Moves only part of the way per call. With deltaTime 0.02, the factor is 0.04, so a
-            // scale of 1 becomes 1.01, not 1.25.
+            // scale of 0.5 becomes 0.51, not 0.75.
             MyRect.localScale = Vector3.Lerp(MyRect.localScale, new Vector3(nextScale, nextScale, 1), Time.deltaTime * lerpRate);
         }
         else
         {
-            nextScale = currentScale - zoomStep;
+            nextScale = Mathf.Clamp(currentScale - zoomStep, minScale, maxScale);
             MyRect.localScale = Vector3.Lerp(MyRect.localScale, new Vector3(nextScale, nextScale, 1), Time.deltaTime * lerpRate);
         }
     }

@@ -66,10 +66,15 @@ public class ScreenToolsTests : TestBase
     {
         MapZoom zoom = Add<MapZoom>(Make("MapImage", typeof(RectTransform)));
         zoom.MyRect = (RectTransform)zoom.transform;
+        zoom.MyRect.localScale = new Vector3(0.5f, 0.5f, 1);
         zoom.Zoom(0);
-        Assert.Equal(1.01f, zoom.MyRect.localScale.x, 4);
+        Assert.Equal(0.51f, zoom.MyRect.localScale.x, 4);
         zoom.Zoom(1);
-        Assert.True(zoom.MyRect.localScale.x < 1.01f);
+        Assert.True(zoom.MyRect.localScale.x < 0.51f);
+        for (int i = 0; i < 300; i++) zoom.Zoom(1);
+        Assert.Equal(0.25f, zoom.MyRect.localScale.x, 3);
+        for (int i = 0; i < 300; i++) zoom.Zoom(0);
+        Assert.Equal(1f, zoom.MyRect.localScale.x, 3);
 
         MapSideWindow side = Add<MapSideWindow>(Make("Side"));
         side.myParent = (RectTransform)Make("Panel", typeof(RectTransform)).transform;
