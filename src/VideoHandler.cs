@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using YoutubeExtractor;
 
@@ -9,15 +10,16 @@ public class VideoHandler : MonoBehaviour {
 	private int FirstStart;
 	public string tutorialLevelname;
     public GameObject blackPanel;
+	private bool reachable;
 
-    void Start() {
+    IEnumerator Start() {
         blackPanel.SetActive(false);
-        BeginVideo();
-        // The tutorial level starts loading right after the video request.
+        yield return StartCoroutine(BeginVideo());
+        // The tutorial level starts loading once the internet check, and the video it allows, are done.
         Application.LoadLevelAsync(tutorialLevelname);
     }
 
-	public void BeginVideo()
+	public IEnumerator BeginVideo()
 	{
 		switch (Application.internetReachability)
 		{
@@ -31,7 +33,8 @@ public class VideoHandler : MonoBehaviour {
 			
 			case NetworkReachability.ReachableViaLocalAreaNetwork:
 
-				if (CheckInternet())
+				yield return StartCoroutine(CheckInternet());
+				if (reachable)
 				{
 					// The tutorial counts as played only when the video is about to start.
 					PlayerPrefs.SetInt("HasPlayedTutorial",1);
@@ -44,19 +47,27 @@ public class VideoHandler : MonoBehaviour {
 
 	}
 
-	public bool CheckInternet()
+	/// <summary>
+	/// Sets reachable once a request to Url has finished without an error.
+	/// </summary>
+	public IEnumerator CheckInternet()
 	{
+		reachable = false;
 		// An empty URL counts as unreachable.
 		if (string.IsNullOrEmpty(Url))
-			return false;
+			yield break;
 		
-		WWW www = new WWW(Url);
-		if (!string.IsNullOrEmpty(www.error))
+		using (WWW www = new WWW(Url))
 		{
-			Debug.LogError("error, couldn't reach URl");
-			return false;
+			// The error is known only once the request has finished.
+			yield return www;
+			if (!string.IsNullOrEmpty(www.error))
+			{
+				Debug.LogError("error, couldn't reach URl");
+				yield break;
+			}
 		}
-		return true;
+		reachable = true;
 	}
 	
 }

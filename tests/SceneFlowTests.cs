@@ -64,15 +64,17 @@ public class SceneFlowTests : TestBase
     [InlineData(NetworkReachability.ReachableViaLocalAreaNetwork, "http://tutorial", true)]
     [InlineData(NetworkReachability.ReachableViaCarrierDataNetwork, "http://tutorial", false)]
     [InlineData(NetworkReachability.ReachableViaLocalAreaNetwork, "", false)]
+    [InlineData(NetworkReachability.ReachableViaLocalAreaNetwork, "http://offline", false)]
     public void U7_TutorialVideo_PlaysOnlyOnALocalNetworkWithAnAddress(NetworkReachability net, string url, bool plays)
     {
         Engine.RegisterScene("Tutorial", () => { });
         Application.internetReachability = net;
+        WWW.Answer("http://tutorial");
         VideoHandler v = Add<VideoHandler>(Make("Video"));
         v.Url = url;
         v.tutorialLevelname = "Tutorial";
         v.blackPanel = Make("Black");
-        Run();
+        Run(0.1f);
         Assert.Equal(plays ? url : null, Handheld.lastMoviePlayed);
         Assert.Equal(plays ? 1 : 0, PlayerPrefs.GetInt("HasPlayedTutorial"));
         Assert.Equal("Tutorial", Scene());

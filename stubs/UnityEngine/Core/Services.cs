@@ -93,7 +93,7 @@ namespace UnityEngine
             hasQuit = true;
             EngineInternal.ApplicationQuit();
         }
-        internal static void Reset() { hasQuit = false; internetReachability = NetworkReachability.NotReachable; }
+        internal static void Reset() { hasQuit = false; internetReachability = NetworkReachability.NotReachable; WWW.s_Answering.Clear(); }
     }
 
     public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
@@ -109,13 +109,28 @@ namespace UnityEngine
         }
     }
 
-    // No network: the request stays pending, as a WWW is right after it is made (error null, not done).
-    public class WWW
+    // A yield instruction that waits while keepWaiting is true.
+    public abstract class CustomYieldInstruction : System.Collections.IEnumerator
     {
+        public abstract bool keepWaiting { get; }
+        public object Current { get { return null; } }
+        public bool MoveNext() { return keepWaiting; }
+        public void Reset() { }
+    }
+
+    // No network: the request ends in the next frame, with an error unless the host made its url answer.
+    public class WWW : CustomYieldInstruction, IDisposable
+    {
+        internal static readonly HashSet<string> s_Answering = new HashSet<string>();
+        readonly int m_Frame = Time.frameCount;
         public WWW(string url) { this.url = url; }
         public string url { get; private set; }
-        public string error { get { return null; } }
-        public bool isDone { get { return false; } }
+        public string error { get { return !isDone || s_Answering.Contains(url) ? null : "Cannot resolve destination host"; } }
+        public bool isDone { get { return Time.frameCount > m_Frame; } }
         public string text { get { return ""; } }
+        public override bool keepWaiting { get { return !isDone; } }
+        public void Dispose() { }
+        // Host: requests to this url succeed.
+        public static void Answer(string url) { s_Answering.Add(url); }
     }
 }
