@@ -718,7 +718,7 @@ public class GarageVehiclePanel : MonoBehaviour {
 	void SetPurchasedRimPaint() {
 		// Replace material
 		ApplyRimPaint (vehicleRimPaint [currentVehicle]);
-		selectedPaint = vehicleRimPaint[currentVehicle];
+		selectedRimPaint = vehicleRimPaint[currentVehicle];
 		
 		// Set purchased paint
 		for (int i = 0; i < rimPaintButtons.Length; i++) {
@@ -738,7 +738,7 @@ public class GarageVehiclePanel : MonoBehaviour {
 			}
 			
 			// Afterwards set selected item active (overrides the unpurchased item above)
-			if (i == selectedPaint) {
+			if (i == selectedRimPaint) {
 				foreach (Transform child in rimPaintButtons[i].transform) {
 					if (child.name == "SelectedItem") {
 						child.gameObject.SetActive(true);
@@ -952,7 +952,6 @@ public class GarageVehiclePanel : MonoBehaviour {
 	/// </summary>
 	public void ApplyUpgrades(bool useGold = false) {
 		if (!useGold) {
-			SoundManager.instance.PlayBoughtSound();
 			float finalPrice = 0;
 			finalPrice += (vehicleStatIncreaseBar[0].fillAmount - vehicleStatBar[0].fillAmount) * upgradePrices[0].x;
 			finalPrice += (vehicleStatIncreaseBar[1].fillAmount - vehicleStatBar[1].fillAmount) * upgradePrices[1].x;
@@ -961,6 +960,7 @@ public class GarageVehiclePanel : MonoBehaviour {
 			finalPrice *= 10f;
 			// The charge is rounded the same way as the price in DecreaseStat.
 			if (GarageManager.instance.SpendMoney((int) (finalPrice + 0.5f))) {
+				SoundManager.instance.PlayBoughtSound();
 				// The chained assignment makes both bars equal, so no upgrade is pending
 				// afterwards.
 				vehicleStats[currentVehicle].x = vehicleStatBar[0].fillAmount = vehicleStatIncreaseBar[0].fillAmount;
