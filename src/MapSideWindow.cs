@@ -32,7 +32,7 @@ public class MapSideWindow : MonoBehaviour
 
 		   // The expression reduces to current + deltaPosition.x, so the panel follows the finger
 		   // sideways. Only a single touch drags it.
-		   Mathf.Clamp(current = current - (myTouch.position.x - myTouch.deltaPosition.x - myTouch.position.x), min, max);
+		   current = Mathf.Clamp(current - (myTouch.position.x - myTouch.deltaPosition.x - myTouch.position.x), min, max);
 		   myParent.anchoredPosition = new Vector2(Mathf.Clamp(current, min, max), 0);
 
        }
