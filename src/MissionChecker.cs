@@ -40,14 +40,12 @@ public class MissionChecker : MonoBehaviour {
     /// </summary>
     public void DailyMissionTracker(GameObject mission)
     {
-        SoundManager.instance.PlayButtonSound();
         if (!MissionManager.instance.IsCurrentlyOnAMission && (MissionManager.instance.currentMission == null))
         {
             MissionEnabler a = mission.GetComponent<Mission>().missionEnabler;
             a.isDaily = true;
             a.MissionPanel.SetActive(true);
             a.MissionSort.SetActive(true);
-            SoundManager.instance.PlayMissionSound(a.missionIndex);
             MissionTracker(mission);
         }
         else
