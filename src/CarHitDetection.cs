@@ -118,7 +118,8 @@ public class CarHitDetection : MonoBehaviour
 			// Knockback needs a stored speed above ImpactRate and a driving player. Clearing
 			// lastVelocity below means each stored speed is used only once.
 			if (lastVelocity.x > ImpactRate || lastVelocity.x < -ImpactRate || lastVelocity.z > ImpactRate || lastVelocity.z < -ImpactRate) {
-				if(GetComponentInParent<AxisCarController>().inputEnabled == true)
+				AxisCarController driver = GetComponentInParent<AxisCarController>();
+				if(driver != null && driver.inputEnabled == true)
 				{
 					CarSwitcher.instance.GetUnityCar(collision.transform.GetComponentInParent<CarStats>(), true);
 					TrafficCar otherTraffic = collision.transform.GetComponentInParent<TrafficCar>();

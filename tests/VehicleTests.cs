@@ -316,6 +316,10 @@ public class VehicleTests : TestBase
         EnterAt(new Vector3(2, 0, 0));
         // Made just before the first ram, so the ram's contact comes in the car's first frame.
         CarStats other = Traffic(new Vector3(8, 0, 0));
+        // Loose and rolling, as a knock-back leaves a car that keeps its body: no driver on it to read.
+        Rigidbody loose = other.GetComponent<Rigidbody>();
+        loose.isKinematic = loose.useGravity = false;
+        loose.velocity = new Vector3(0.01f, 0, 0);
         CarHealth health = other.GetComponent<CarHealth>();
         health.maxHealth = 25;
         SetField(health, "crimeValue", 40f);
