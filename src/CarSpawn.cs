@@ -191,7 +191,6 @@ public class CarSpawn : PedestrianSpawn
     void SpawnCar(GameObject spawnPlace, Vector3 position)
     {
         NodeNetwork tmpNetwork = spawnPlace.transform.root.GetComponent<NodeNetwork>();
-        Node tmpNode = spawnPlace.GetComponent<Node>();
 
         GameObject tmp = GetPooledObject();
 
@@ -223,8 +222,8 @@ public class CarSpawn : PedestrianSpawn
         }
         tmp.SetActive(true);
 
-        // Needs at least one NodeConnection. The car lands at a random point toward the first one.
-        tmp.transform.position = Vector3.Lerp(spawnPlace.transform.position, tmpNode.NodeConnections[0].gameObject.transform.position, UnityEngine.Random.value);
+        // The car lands at the point StartSpawner picked and checked.
+        tmp.transform.position = position;
         tmp.transform.rotation = spawnPlace.transform.rotation;
 
         TrafficCar tCar = tmp.GetComponent<TrafficCar>();

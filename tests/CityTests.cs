@@ -141,6 +141,22 @@ public class CityTests : TestBase
     }
 
     [Fact]
+    public void V4_Traffic_RandomSpotPutsTheCarWhereItChecked()
+    {
+        CarSpawn s = Traffic();
+        GameObject first = Assert.Single(s.poolList, c => c.activeSelf);
+        // B's spot is now too short for the first pass; the random pass may use only the part of it
+        // out of the camera's range (SpawnChance, squared), below z 10, and the car lands there.
+        At(GameObject.Find("B"), 0, 50);
+        s.SpawnChance = 10400;
+        CarManager.instance.SpawnChange = 100;
+        CarManager.instance.MaxSpawned = 2;
+        RunUntil(() => CarManager.instance.spawnedCount == 2);
+        Assert.InRange(s.poolList.Find(c => c != first).transform.position.z, 0, 10);
+        NoScriptErrors();
+    }
+
+    [Fact]
     public void V4_Traffic_DrivenCarStaysThenReturnsInTrafficForm()
     {
         GameObject d = Make("Drivable", typeof(Rigidbody), typeof(AudioSource), typeof(RadioReciever), typeof(AxisCarController), typeof(ParticleSystem), typeof(CarHealth), typeof(CarHitDetection));
