@@ -74,13 +74,15 @@ public class Pedestrian : NPC ,IActor, IDamageable
     public bool CannotDestroy;
 
     /// <summary>
-    /// Runs on every spawn from the pool and restarts the invisibility check.
+    /// Runs on every spawn from the pool, ends a fear left from the last spawn and restarts the
+    /// invisibility check.
     /// </summary>
     public void Init()
     {
         DisableRagdoll();
         objRenderer = GetComponent<MeshRenderer>();
         AudioPlayer = GetComponent<AudioSource>();
+        isScared = false;
         StartCoroutine(CheckInvisible());
     }
 
@@ -96,7 +98,7 @@ public class Pedestrian : NPC ,IActor, IDamageable
         if (!ragdollEnabled)
         {
             // While the player's "Fire" flag is set every pedestrian flees, and each physics step
-            // starts another coroutine that clears the flag two seconds later.
+            // starts another coroutine that clears the flag, and the fear, two seconds later.
             if (PlayerAnimator.GetBool("Fire"))
             {
                 MoveSpeed = Random.Range(3f, 4f);
@@ -297,6 +299,7 @@ public class Pedestrian : NPC ,IActor, IDamageable
     {
         yield return new WaitForSeconds(2f);
         PlayerAnimator.SetBool("Fire", false);
+        isScared = false;
     }
 
     /// <summary>

@@ -208,6 +208,12 @@ public class CityTests : TestBase
         Assert.Equal(1, go.GetComponent<AudioSource>().oneShotCount);
         Run(2);
         Assert.False(player.GetBool("Fire"));
+        // The fear ends with the flag, so the pedestrian stops again for the player in its way.
+        player.transform.position = go.transform.position + go.transform.forward * 4;
+        Run(0.5f);
+        Vector3 stop = go.transform.position;
+        Run(0.5f);
+        Assert.Equal(stop, go.transform.position);
         Camera.main.enabled = false;
         RunUntil(() => !go.activeSelf);
         Assert.False(go.activeSelf);
