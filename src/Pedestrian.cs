@@ -74,8 +74,9 @@ public class Pedestrian : NPC ,IActor, IDamageable
     public bool CannotDestroy;
 
     /// <summary>
-    /// Runs on every spawn from the pool, ends a fear left from the last spawn and restarts the
-    /// invisibility check.
+    /// Runs on every spawn from the pool, however the last one ended: it clears the fear, the sound
+    /// and pause locks whose coroutines a deactivation stops, and the scream played, then restarts
+    /// the invisibility check.
     /// </summary>
     public void Init()
     {
@@ -83,6 +84,9 @@ public class Pedestrian : NPC ,IActor, IDamageable
         objRenderer = GetComponent<MeshRenderer>();
         AudioPlayer = GetComponent<AudioSource>();
         isScared = false;
+        canSound = true;
+        canDo = true;
+        PlayedOnce = false;
         StartCoroutine(CheckInvisible());
     }
 
@@ -276,8 +280,6 @@ public class Pedestrian : NPC ,IActor, IDamageable
                     // Frees a slot so the spawner can refill up to MaxSpawned.
                     PedestrianManager.instance.spawnedCount--;
                     gameObject.SetActive(false);
-                    // Lets the next spawn from the pool scream again.
-                    PlayedOnce = false;
                 }
                 else
                 {
