@@ -49,8 +49,6 @@ public class NPC : MonoBehaviour {
 
     public virtual void FixedUpdate() {
 
-        curSpeed = MoveSpeed;
-
         if (Application.isEditor) {
             Debug.DrawRay(transform.position + new Vector3(0, 1f, 0), transform.forward * 10, Color.green);
             Debug.DrawRay(transform.position + new Vector3(0, 1f, 0), (Quaternion.AngleAxis(25, transform.up) * transform.forward) * 7, Color.green);

@@ -133,6 +133,10 @@ public class CityTests : TestBase
         Vector3 stopped = car.transform.position;
         Run(1);
         Assert.Equal(stopped, car.transform.position);
+        // Unblocked, it speeds up along brakeCurve over 0.3 s rather than at once.
+        wall.SetActive(false);
+        Run(0.1f);
+        Assert.InRange((car.transform.position - stopped).magnitude, 0.01f, tc.MoveSpeed * 0.04f);
         Camera.main.enabled = false;
         RunUntil(() => !car.activeSelf);
         Assert.False(car.activeSelf);
