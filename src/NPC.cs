@@ -166,7 +166,8 @@ public class NPC : MonoBehaviour {
         fromPoint = startPoint;
         fromPoint.inUse = true;
                 
-        if (toPoint != null) {
+        // The old target is often the new start, which stays in use.
+        if (toPoint != null && toPoint != fromPoint) {
             toPoint.inUse = false;
         }
 
