@@ -84,6 +84,12 @@ public class PedestrianSpawn : MonoBehaviour
         }
     }
 
+    void OnTriggerExit(Collider other)
+    {
+        // A node out of the sphere is no spawn spot any more, and comes back once if it enters again.
+        SpawnSpots.Remove(other.GetComponent<Node>());
+    }
+
     void Update()
     {
         // lockPos stays 0, so only yaw follows the parent and the sphere stays upright.

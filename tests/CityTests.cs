@@ -251,8 +251,14 @@ public class CityTests : TestBase
     public void V4_V5_DespawnSphereRemovesOnlyUnseen(bool people)
     {
         PedestrianSpawn s = people ? Crowd(1) : Traffic();
+        // The spawner's spots are the nodes inside it now, each once.
+        At(s.gameObject, 0, 1000);
+        Run();
+        Assert.Empty(s.SpawnSpots);
+        At(s.gameObject, 0, 0);
         GameObject sphere = At(Trigger("Despawn", 100, typeof(PedestrianDeSpawn)), 0, 30);
         Run();
+        Assert.Equal(2, s.SpawnSpots.Count);
         GameObject go = s.poolList.Find(c => c.activeSelf);
         Func<int> count = () => people ? PedestrianManager.instance.spawnedCount : CarManager.instance.spawnedCount;
         At(sphere, 0, 1000);
