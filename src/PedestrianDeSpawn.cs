@@ -10,8 +10,8 @@ public class PedestrianDeSpawn : MonoBehaviour
     }
 
     /// <summary>
-    /// Anything leaving this sphere is disabled at once if unseen; a visible one is flagged
-    /// destroyLater instead.
+    /// Anything leaving this sphere unseen is disabled at once, unless CannotDestroy keeps it for a
+    /// mission; any other is flagged destroyLater instead.
     /// </summary>
     void OnTriggerExit(Collider other)
     {
@@ -19,7 +19,7 @@ public class PedestrianDeSpawn : MonoBehaviour
         {
             Pedestrian tempPedestrian = other.GetComponent<Pedestrian>();
 
-            if (!tempPedestrian.isRendered)
+            if (!tempPedestrian.isRendered && !tempPedestrian.CannotDestroy)
             {
                 other.gameObject.SetActive(false);
                 // Keeps the shared count in step with the pool so spawning can continue.
@@ -38,7 +38,7 @@ public class PedestrianDeSpawn : MonoBehaviour
             // its parent.
             TrafficCar tempTrafficCar = other.transform.parent.GetComponent<TrafficCar>();
 
-            if (!tempTrafficCar.isRendered)
+            if (!tempTrafficCar.isRendered && !tempTrafficCar.CannotDestroy)
             {
                 other.gameObject.transform.parent.gameObject.SetActive(false);
                 CarManager.instance.spawnedCount--;

@@ -267,6 +267,16 @@ public class CityTests : TestBase
         At(sphere, 0, 30);
         Camera.main.enabled = false;
         Run(0.1f);
+        // A mission's pedestrian or car stays, unseen or not.
+        void Keep(bool keep) { if (people) go.GetComponent<Pedestrian>().CannotDestroy = keep; else go.GetComponent<TrafficCar>().CannotDestroy = keep; }
+        Keep(true);
+        At(sphere, 0, 1000);
+        Run(0.1f);
+        Assert.True(go.activeSelf);
+        Assert.Equal(1, count());
+        Keep(false);
+        At(sphere, 0, 30);
+        Run(0.1f);
         At(sphere, 0, 1000);
         Run(0.1f);
         Assert.False(go.activeSelf);
