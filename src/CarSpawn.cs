@@ -30,8 +30,9 @@ public class CarSpawn : PedestrianSpawn
         }
         SphereCollider = GetComponent<SphereCollider>();
         InvokeRepeating("StartSpawner", 2, 2);
-        // The random comparer shuffles the pool so cars come out in a varied order.
-        poolList.Sort((x, y) => UnityEngine.Random.value < 0.5f ? -1 : 1);
+        // Ordering by a random key, drawn once per car, shuffles the pool so cars come out in a
+        // varied order.
+        poolList = poolList.OrderBy(x => UnityEngine.Random.value).ToList();
     }
 
     /// <summary>
