@@ -130,7 +130,9 @@ public class CarSpawn : PedestrianSpawn
                         Vector3 posSpawn = Vector3.Lerp(SpawnSpots[i].transform.position, SpawnSpots[i].NodeConnections[0].gameObject.transform.position, UnityEngine.Random.value);
                         if (CarManager.instance.spawnedCount < CarManager.instance.MaxSpawned && !SpawnedNodes.Contains(i))
                         {
-                            SpawnCar(SpawnSpots[i].gameObject, posSpawn);
+                            // An empty pool spawns nothing, so the spot is not recorded.
+                            if (!SpawnCar(SpawnSpots[i].gameObject, posSpawn))
+                                break;
                             // SpawnedNodes is kept at most MaxSpawned long by dropping the oldest
                             // index first.
                             if (SpawnedNodes.Count != 0 && SpawnedNodes.Count == CarManager.instance.MaxSpawned)
@@ -161,22 +163,25 @@ public class CarSpawn : PedestrianSpawn
                         float random = UnityEngine.Random.value;
                         // Each spawned car raises the offset by 0.1, pushing later cars further
                         // along. The loop stops once random + offset reaches 1.
-                        if (UnityEngine.Random.value + add >= 1)
+                        if (random + add >= 1)
                             break;
-                        Vector3 pos = Vector3.Lerp(tmpTransform.transform.position, tmpNode.NodeConnections[0].gameObject.transform.position, UnityEngine.Random.value + add);
-                        if (CarManager.instance.spawnedCount < CarManager.instance.MaxSpawned && !SpawnedNodes.Contains(randomIndex))
+                        Vector3 pos = Vector3.Lerp(tmpTransform.transform.position, tmpNode.NodeConnections[0].gameObject.transform.position, random + add);
+                        // A spot spawned on in an earlier pass is skipped; this loop's own cars
+                        // (add above 0) do not stop it.
+                        if (CarManager.instance.spawnedCount < CarManager.instance.MaxSpawned && (add > 0 || !SpawnedNodes.Contains(randomIndex)))
                         {
                             // SpawnChance is a squared distance from the camera. CarManager's
                             // SpawnChange is a percent chance.
                             if ((pos - mainCam.transform.position).sqrMagnitude > SpawnChance && UnityEngine.Random.value * 100 < CarManager.instance.SpawnChange)
                             {
+                                if (!SpawnCar(tmpTransform.gameObject, pos))
+                                    break;
                                 if (!SpawnedNodes.Contains(randomIndex))
                                 {
                                     if (SpawnedNodes.Count != 0 && SpawnedNodes.Count == CarManager.instance.MaxSpawned)
                                         SpawnedNodes.RemoveAt(0);
                                     SpawnedNodes.Add(randomIndex);
                                 }
-                                SpawnCar(tmpTransform.gameObject, pos);
                                 add += 0.1f;
                             }
                         }
@@ -188,8 +193,9 @@ public class CarSpawn : PedestrianSpawn
 
     /// <summary>
     /// Takes a pooled car, restores its traffic form if it was driven, and starts it on the node.
+    /// Returns false when the pool had no car to give.
     /// </summary>
-    void SpawnCar(GameObject spawnPlace, Vector3 position)
+    bool SpawnCar(GameObject spawnPlace, Vector3 position)
     {
         NodeNetwork tmpNetwork = spawnPlace.transform.root.GetComponent<NodeNetwork>();
 
@@ -198,7 +204,7 @@ public class CarSpawn : PedestrianSpawn
         // The pool is exhausted, so nothing spawns and spawnedCount stays the same.
         if (tmp == null)
         {
-            return;
+            return false;
         }
 
         CarStats tmpStats = tmp.GetComponent<CarStats>();
@@ -246,5 +252,6 @@ public class CarSpawn : PedestrianSpawn
         CarManager.instance.spawnedCount++;
 
         tmp.GetComponent<RadioReciever>().SetVolume(RadioTransmitter.instance.initialVolume);
+        return true;
     }
 }
