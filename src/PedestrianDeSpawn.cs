@@ -38,6 +38,12 @@ public class PedestrianDeSpawn : MonoBehaviour
             // its parent.
             TrafficCar tempTrafficCar = other.transform.parent.GetComponent<TrafficCar>();
 
+            // A drivable copy's collider sits under carObject, which has no TrafficCar: not traffic.
+            if (tempTrafficCar == null)
+            {
+                return;
+            }
+
             if (!tempTrafficCar.isRendered && !tempTrafficCar.CannotDestroy)
             {
                 other.gameObject.transform.parent.gameObject.SetActive(false);

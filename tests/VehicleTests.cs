@@ -173,6 +173,14 @@ public class VehicleTests : TestBase
         Assert.False(left.inputEnabled);
         Assert.Equal(0f, left.throttle);
         Assert.True(left.GetSpeed() < speed);
+        // The drivable copy is no traffic car: leaving the despawn sphere does nothing to it.
+        GameObject sphere = Make("Despawn", typeof(SphereCollider), typeof(PedestrianDeSpawn));
+        sphere.GetComponent<SphereCollider>().isTrigger = true;
+        sphere.GetComponent<SphereCollider>().radius = 30;
+        Run();
+        sphere.transform.position = Vector3.one * 1000;
+        Run();
+        Assert.True(driven.activeInHierarchy);
         NoScriptErrors();
     }
 
