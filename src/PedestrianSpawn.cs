@@ -114,7 +114,9 @@ public class PedestrianSpawn : MonoBehaviour
 
                         if (PedestrianManager.instance.spawnedCount < PedestrianManager.instance.MaxSpawned && !SpawnedNodes.Contains(i))
                         {
-                            SpawnPedestrian(SpawnSpots[i].gameObject, lerp);
+                            // An empty pool spawns nothing, so the spot is not recorded.
+                            if (!SpawnPedestrian(SpawnSpots[i].gameObject, lerp))
+                                break;
 
                             // SpawnedNodes is a queue of at most MaxSpawned spot indexes; the
                             // oldest is dropped so it may spawn again.
@@ -150,6 +152,8 @@ public class PedestrianSpawn : MonoBehaviour
                         Vector3 lerp = Vector3.Lerp(SpawnSpot.transform.position, target.NodeConnections[0].gameObject.transform.position, Random.value);
                         if (PedestrianManager.instance.spawnedCount < PedestrianManager.instance.MaxSpawned && !SpawnedNodes.Contains(rand) && (Random.value * 100) < PedestrianManager.instance.SpawnChange)
                         {
+                            if (!SpawnPedestrian(SpawnSpot.gameObject, lerp))
+                                break;
                             if (!SpawnedNodes.Contains(rand))
                             {
                                 if (SpawnedNodes.Count != 0 && SpawnedNodes.Count == PedestrianManager.instance.MaxSpawned)
@@ -158,7 +162,6 @@ public class PedestrianSpawn : MonoBehaviour
                                 }
                                 SpawnedNodes.Add(rand);
                             }
-                            SpawnPedestrian(SpawnSpot.gameObject, lerp);
                         }
                     }
                 }
@@ -166,7 +169,8 @@ public class PedestrianSpawn : MonoBehaviour
         }
     }
 
-    public void SpawnPedestrian(GameObject spawnPlace, Vector3 position, GameObject missionPedestrian = null)
+    // Returns false when the pool had no pedestrian to give.
+    public bool SpawnPedestrian(GameObject spawnPlace, Vector3 position, GameObject missionPedestrian = null)
     {
         GameObject curObject;
         NodeNetwork network = FindObjectOfType<NodeNetwork>();
@@ -182,7 +186,7 @@ public class PedestrianSpawn : MonoBehaviour
 
         // Pool exhausted: nothing spawns and the count stays unchanged.
         if (curObject == null)
-            return;
+            return false;
 
         curObject.transform.position = position;
         curObject.transform.rotation = spawnPlace.transform.rotation;
@@ -212,5 +216,6 @@ public class PedestrianSpawn : MonoBehaviour
 
         // Restores full health last, after any earlier ragdoll set it to 0.
         tempPedestrian.SetAlive();
+        return true;
     }
 }
