@@ -75,7 +75,7 @@ public class AIController : MonoBehaviour, IActor, IDamageable, IAttackAgent
 
         if (useHit && bloodFX != null)
         {
-            GameObject hitParticle = Instantiate(bloodFX, hitPos, Quaternion.identity) as GameObject;
+            GameObject hitParticle = Instantiate(bloodFX, hitPos, Quaternion.identity);
             hitParticle.transform.LookAt(lookAt, Vector3.up);
         }
     }

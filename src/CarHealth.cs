@@ -88,7 +88,7 @@ public class CarHealth : MonoBehaviour, IDamageable
 
 			parent.health = 0;
 
-			GameObject sound = Instantiate(parent.ExplosionSoundPrefab, parent.transform.position, parent.transform.rotation) as GameObject;
+			GameObject sound = Instantiate(parent.ExplosionSoundPrefab, parent.transform.position, parent.transform.rotation);
 			SoundManager.instance.PlayCarExplosionSound(sound.GetComponent<AudioSource>());
 
 			parent.alive = false;
@@ -96,7 +96,7 @@ public class CarHealth : MonoBehaviour, IDamageable
 			
 			// The burned clone takes burnedBody's world pose, is detached, and is launched up with
 			// a random spin within ±explodeAngularVelocity.
-			GameObject burnedCar = Instantiate(parent.burnedBody) as GameObject;
+			GameObject burnedCar = Instantiate(parent.burnedBody);
 			burnedCar.transform.position = parent.burnedBody.transform.position;
 			burnedCar.transform.rotation = parent.burnedBody.transform.rotation;
 			burnedCar.transform.parent = null;

@@ -49,7 +49,7 @@ public class CarSwitcher : MonoBehaviour
 
             if (!hittingCar.hasSpawnedUnityCar)
             {
-                hittingCar.SpawnedCar = Instantiate(TrafficCars[hittingCar.carType], hittingCar.carObject.position, hittingCar.carObject.rotation) as GameObject;
+                hittingCar.SpawnedCar = Instantiate(TrafficCars[hittingCar.carType], hittingCar.carObject.position, hittingCar.carObject.rotation);
                 hittingCar.myTrafficCar.transform.SetParent(hittingCar.myTrafficCar.transform, false);
                 hittingCar.hasSpawnedUnityCar = true;
                 hittingCar.MissionMarker.transform.SetParent(hittingCar.SpawnedCar.transform, false);

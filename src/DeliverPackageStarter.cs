@@ -64,11 +64,11 @@ public class DeliverPackageStarter : Mission
 			Debug.Log("CHOOSINGPACKAGESPOT!");
 			if (firstPackage)
 			{
-				package = Instantiate(PackageItem, tutorialStartPoint.position, tutorialStartPoint.rotation) as GameObject;
+				package = Instantiate(PackageItem, tutorialStartPoint.position, tutorialStartPoint.rotation);
 			}
 			else
 			{
-				package = Instantiate(PackageItem, SpawnPoints[randomPackage].position, SpawnPoints[randomPackage].rotation) as GameObject;
+				package = Instantiate(PackageItem, SpawnPoints[randomPackage].position, SpawnPoints[randomPackage].rotation);
 			}
 			package.GetComponent<Package>().MissionStarter = this;
 			missionText.text = GetPackage;
@@ -110,11 +110,11 @@ public class DeliverPackageStarter : Mission
 
 		if (firstPackage)
 		{
-			p = Instantiate(PackageDropOffPoint, tutorialDropPoint.position, tutorialDropPoint.rotation) as GameObject;
+			p = Instantiate(PackageDropOffPoint, tutorialDropPoint.position, tutorialDropPoint.rotation);
 		}
 		else
 		{
-			p = Instantiate(PackageDropOffPoint, DropPoints[randomSpot].position, DropPoints[randomSpot].rotation) as GameObject;
+			p = Instantiate(PackageDropOffPoint, DropPoints[randomSpot].position, DropPoints[randomSpot].rotation);
 		}
 
 		dropPoint = p.GetComponent<PackageDropOffPoint>();

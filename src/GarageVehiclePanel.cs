@@ -418,8 +418,7 @@ public class GarageVehiclePanel : MonoBehaviour {
 							Destroy(k.gameObject);
 						}
 						// Instantiate rims child
-						GameObject clone;
-						clone = Instantiate(rims[selectedRim]) as GameObject;
+						GameObject clone = Instantiate(rims[selectedRim]);
 						clone.transform.parent = j;
 						clone.transform.localPosition = Vector3.zero;
 						clone.transform.localEulerAngles = Vector3.zero;
@@ -1179,8 +1178,7 @@ public class GarageVehiclePanel : MonoBehaviour {
 							Destroy(k.gameObject);
 						}
 						// Instantiate rims child
-						GameObject clone;
-						clone = Instantiate(rims[selectedRim]) as GameObject;
+						GameObject clone = Instantiate(rims[selectedRim]);
 						clone.transform.parent = j;
 						clone.transform.localPosition = Vector3.zero;
 						clone.transform.localEulerAngles = Vector3.zero;

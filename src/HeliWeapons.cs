@@ -68,7 +68,7 @@ public class HeliWeapons : MonoBehaviour {
         AddForceToProjectile(rocketSpawn[weaponCurrent].gameObject);
 
         tankFire.Play();
-        rocketSpawn[weaponCurrent] = Instantiate(rocketPrefab, spawnPos[weaponCurrent].position, spawnPos[weaponCurrent].rotation) as GameObject;
+        rocketSpawn[weaponCurrent] = Instantiate(rocketPrefab, spawnPos[weaponCurrent].position, spawnPos[weaponCurrent].rotation);
         rocketSpawn[weaponCurrent].transform.SetParent(spawnPos[weaponCurrent]);
         rocketFlash[weaponCurrent].Play();
 

@@ -53,7 +53,7 @@ public class HelicopterHealth : MonoBehaviour, IDamageable {
             PlayerManager.instance.ReloadScene();
 
             health = 0.0f;
-            GameObject explosionSound = Instantiate(ExplosionSoundPrefab, transform.position, transform.rotation) as GameObject;
+            GameObject explosionSound = Instantiate(ExplosionSoundPrefab, transform.position, transform.rotation);
             SoundManager.instance.PlayCarExplosionSound(explosionSound.GetComponent<AudioSource>());
             alive = false;
             smokeFX.Stop();          

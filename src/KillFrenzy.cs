@@ -74,10 +74,9 @@ public class KillFrenzy : Mission
     
     public void SetIcons(GameObject icon, KillFrenzyTarget target)
     {
-        GameObject miconicon;
-        miconicon = Instantiate(icon) as GameObject;
-        miconicon.transform.SetParent(map.transform, false);
-        target.Icon = miconicon.GetComponent<MapIcon>();
+        GameObject iconObject = Instantiate(icon);
+        iconObject.transform.SetParent(map.transform, false);
+        target.Icon = iconObject.GetComponent<MapIcon>();
         target.Icon.SetColor(Color.red);
         target.Icon.missionIcon     = true;
         target.Icon.target          = target.targetObject.transform;
@@ -241,7 +240,7 @@ public class KillFrenzy : Mission
         
 
         GameObject objectContainer  = new GameObject();
-        GameObject objectSpawn      = Instantiate(AIPrefab[UnityEngine.Random.Range(0, AIPrefab.Count)], pos, rotation) as GameObject;
+        GameObject objectSpawn      = Instantiate(AIPrefab[UnityEngine.Random.Range(0, AIPrefab.Count)], pos, rotation);
         // CheckTargets recognises enemies by membership in targetAI, so the spawned object must be
         // added here.
         targetAI.Add(objectSpawn);

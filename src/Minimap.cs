@@ -111,7 +111,7 @@ public class Minimap : MonoBehaviour {
                     if (map.icons[i].policeIcon)
                     {
                         //Add a new icon
-                        GameObject newIcon = Instantiate(iconPolicePrefab) as GameObject;
+                        GameObject newIcon = Instantiate(iconPolicePrefab);
                         newIcon.transform.SetParent(iconParent.transform, false);
                         newIcon.GetComponent<Image>().sprite = map.mapIconSprites[map.icons[i].iconType];
                         mapIcons.Add(newIcon);
@@ -122,7 +122,7 @@ public class Minimap : MonoBehaviour {
                     }
                     else
                     {
-                        GameObject newIcon = Instantiate(iconPrefab) as GameObject;
+                        GameObject newIcon = Instantiate(iconPrefab);
                         newIcon.transform.SetParent(iconParent.transform, false);
                         newIcon.GetComponent<Image>().sprite = map.mapIconSprites[map.icons[i].iconType];
                         mapIcons.Add(newIcon);
@@ -140,7 +140,7 @@ public class Minimap : MonoBehaviour {
                 if (map.icons[i].policeIcon)
                 {
                     //Add a new icon
-                    GameObject newIcon = Instantiate(iconPolicePrefab) as GameObject;
+                    GameObject newIcon = Instantiate(iconPolicePrefab);
                     newIcon.transform.SetParent(iconParent.transform, false);
                     newIcon.GetComponent<Image>().sprite = map.mapIconSprites[map.icons[i].iconType];
                     mapIcons.Add(newIcon);
@@ -152,7 +152,7 @@ public class Minimap : MonoBehaviour {
                 {
                     if (!map.icons[i].missionIcon)
                     {
-                        GameObject newIcon = Instantiate(iconPrefab) as GameObject;
+                        GameObject newIcon = Instantiate(iconPrefab);
                         newIcon.transform.SetParent(iconParent.transform, false);
                         newIcon.GetComponent<Image>().sprite = map.mapIconSprites[map.icons[i].iconType];
                         mapIcons.Add(newIcon);

@@ -84,7 +84,7 @@ public class ObjectGenerator : MonoBehaviour {
                 {
                     // The integer Random.Range excludes its maximum, so the index stays within
                     // 0..Count-1.
-                    GameObject _prefab = (GameObject)Instantiate(tagPrefab.prefabs[Random.Range(0, tagPrefab.prefabs.Count)]); //generate ONE random Matching Prefab
+                    GameObject _prefab = Instantiate(tagPrefab.prefabs[Random.Range(0, tagPrefab.prefabs.Count)]); //generate ONE random Matching Prefab
                     _prefab.transform.position = _node.transform.position; //Position set first to node, so that the prefab will be instantiated into node's position
                     _prefab.transform.rotation = _node.transform.rotation; //Rotation set as well
 

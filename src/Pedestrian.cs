@@ -340,7 +340,7 @@ public class Pedestrian : NPC ,IActor, IDamageable
 
         if (useHit)
         {
-            GameObject hitParticle = Instantiate(bloodFX, hitPos, Quaternion.identity) as GameObject;
+            GameObject hitParticle = Instantiate(bloodFX, hitPos, Quaternion.identity);
 
             hitParticle.transform.LookAt(lookAt, Vector3.up);
         }

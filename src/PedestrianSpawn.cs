@@ -33,7 +33,7 @@ public class PedestrianSpawn : MonoBehaviour
         poolList = new List<GameObject>();
         for (int i = 0; i < pooledAmount; i++)
         {
-            GameObject obj = (GameObject)Instantiate(ObjectPrefabs[Random.Range(0, ObjectPrefabs.Count)]);
+            GameObject obj = Instantiate(ObjectPrefabs[Random.Range(0, ObjectPrefabs.Count)]);
             obj.transform.SetParent(poolParent.transform);
             obj.SetActive(false);
             poolList.Add(obj);
@@ -48,7 +48,7 @@ public class PedestrianSpawn : MonoBehaviour
             // A destroyed pool entry is replaced in place and returned inactive.
             if (!poolList[i])
             {
-                GameObject obj = (GameObject)Instantiate(ObjectPrefabs[Random.Range(0, ObjectPrefabs.Count)]);
+                GameObject obj = Instantiate(ObjectPrefabs[Random.Range(0, ObjectPrefabs.Count)]);
                 obj.transform.SetParent(poolParent.transform);
                 obj.SetActive(false);
                 poolList[i] = obj;
@@ -64,7 +64,7 @@ public class PedestrianSpawn : MonoBehaviour
         {
             // A grown entry is returned active, unlike pooled ones; SpawnPedestrian activates it
             // anyway.
-            GameObject obj = (GameObject)Instantiate(ObjectPrefabs[Random.Range(0, ObjectPrefabs.Count)]);
+            GameObject obj = Instantiate(ObjectPrefabs[Random.Range(0, ObjectPrefabs.Count)]);
             obj.transform.SetParent(poolParent.transform);
             poolList.Add(obj);
             return obj;
