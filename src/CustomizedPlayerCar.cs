@@ -4,8 +4,6 @@ public class CustomizedPlayerCar : MonoBehaviour {
 
     public GameObject[] rims;
     public GameObject body;
-    public CustomizedPlayerCar() {       
-    }
 
     public void SetPlayerVehicleCustomization()
     {

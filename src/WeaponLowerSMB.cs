@@ -13,10 +13,6 @@ public class WeaponLowerSMB : CustomSMB
     /// </summary>
     float fixSmooth = 3f;
 
-    public WeaponLowerSMB()
-    {
-       
-    }
     public override void Init(Animator anim)
     {
         plAtts = userInput.GetComponent<PlayerAtts>();
