@@ -264,14 +264,14 @@ public class ApacheUserController : MonoBehaviour
 
 	
 		
-		// With sideways speed 25, roll2 is -0.5, and the body eases toward -12.5 degrees when
+		// With sideways speed 25, targetRoll is -0.5, and the body eases toward -12.5 degrees when
 		// maxRollAngle is 25.
-		float roll2 = Mathf.Max(-1, -relativeVelocity.x / maxSpeed);
-		roll = Mathf.Lerp(roll, roll2, rollSpeed * deltaTime);
+		float targetRoll = Mathf.Max(-1, -relativeVelocity.x / maxSpeed);
+		roll = Mathf.Lerp(roll, targetRoll, rollSpeed * deltaTime);
 
 		
-		float pitch2 = Mathf.Min(1, relativeVelocity.z / maxSpeed);                                
-		pitch = Mathf.Lerp(pitch, pitch2, pitchSpeed * deltaTime);
+		float targetPitch = Mathf.Min(1, relativeVelocity.z / maxSpeed);                                
+		pitch = Mathf.Lerp(pitch, targetPitch, pitchSpeed * deltaTime);
 	
 		// Only the body child is tilted, so the rigidbody stays level and thrust stays horizontal.
 		Vector3 localRotation = apacheData.body.transform.localEulerAngles;

@@ -68,19 +68,19 @@ public class DailyTimer : MonoBehaviour
     /// </summary>
     bool CheckLaterDay()
     {
-        DateTime d1 = System.DateTime.Today;
+        DateTime today = System.DateTime.Today;
         int day = PlayerPrefs.GetInt("LastDailyDay");
         int month = PlayerPrefs.GetInt("LastDailyMonth");
         int year = PlayerPrefs.GetInt("LastDailyYear");
-        if (d1.Year > year)
+        if (today.Year > year)
             return true;
-        else if (d1.Year == year)
+        else if (today.Year == year)
         {
-            if (d1.Month > month)
+            if (today.Month > month)
                 return true;
-            else if (d1.Month == month)
+            else if (today.Month == month)
             {
-                if (d1.Day > day)
+                if (today.Day > day)
                     return true;
                 else
                     return false;
@@ -92,10 +92,10 @@ public class DailyTimer : MonoBehaviour
 
     void SetLastRewardDay()
     {
-        DateTime d1 = DateTime.Today;
-        PlayerPrefs.SetInt("LastDailyDay", d1.Day);
-        PlayerPrefs.SetInt("LastDailyMonth", d1.Month);
-        PlayerPrefs.SetInt("LastDailyYear", d1.Year);
+        DateTime today = DateTime.Today;
+        PlayerPrefs.SetInt("LastDailyDay", today.Day);
+        PlayerPrefs.SetInt("LastDailyMonth", today.Month);
+        PlayerPrefs.SetInt("LastDailyYear", today.Year);
     }
 
     void EnableMissions()

@@ -106,25 +106,25 @@ public class DeliverPackageStarter : Mission
 		int randomSpot = generateRandomNumber(0, DropPoints.Count);
 		Debug.Log("CHOOSINGDROPSPOT!");
 		ObjectMarker.SetActive(false);
-		GameObject p;
+		GameObject dropOffObject;
 
 		if (firstPackage)
 		{
-			p = Instantiate(PackageDropOffPoint, tutorialDropPoint.position, tutorialDropPoint.rotation);
+			dropOffObject = Instantiate(PackageDropOffPoint, tutorialDropPoint.position, tutorialDropPoint.rotation);
 		}
 		else
 		{
-			p = Instantiate(PackageDropOffPoint, DropPoints[randomSpot].position, DropPoints[randomSpot].rotation);
+			dropOffObject = Instantiate(PackageDropOffPoint, DropPoints[randomSpot].position, DropPoints[randomSpot].rotation);
 		}
 
-		dropPoint = p.GetComponent<PackageDropOffPoint>();
+		dropPoint = dropOffObject.GetComponent<PackageDropOffPoint>();
 		dropPoint.RewardScreen = RewardScreen;
 		dropPoint.RewardScreenPackage = RewardScreenPackage;
 		dropPoint.PackageHandler = this;
 		dropPoint.missionText = missionText;
 		missionText.text = GoToDropPoint;
 		missionText.gameObject.SetActive(true);
-		SetDotItem(p);
+		SetDotItem(dropOffObject);
 	}
 
 

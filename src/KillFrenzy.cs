@@ -167,16 +167,16 @@ public class KillFrenzy : Mission
     {
         Vector3 pos = Vector3.zero;
         Quaternion rotation = Quaternion.identity;
-        Vector2[] test;
+        Vector2[] adjacentCells;
         // Searches the grid cells next to the player, or next to the vehicle while driving, so
         // enemies appear nearby.
         if (PlayerManager.instance.IsDriving())
         {
-            test = SpatialGrid.Instance.AdjacentIndexes(SpatialGrid.Instance.GetIndices(PlayerManager.instance.GetVehicleTransform()));     
+            adjacentCells = SpatialGrid.Instance.AdjacentIndexes(SpatialGrid.Instance.GetIndices(PlayerManager.instance.GetVehicleTransform()));     
         }
         else
         {
-            test = SpatialGrid.Instance.AdjacentIndexes(SpatialGrid.Instance.GetIndices(PlayerManager.instance.transform));
+            adjacentCells = SpatialGrid.Instance.AdjacentIndexes(SpatialGrid.Instance.GetIndices(PlayerManager.instance.transform));
         }
 
         int random;
@@ -188,8 +188,8 @@ public class KillFrenzy : Mission
         // cell.
         while(!getValidCell)
         {
-            random = UnityEngine.Random.Range(0, test.Length);
-            cells = SpatialGrid.Instance.GetObjectsInCell(test[random]);
+            random = UnityEngine.Random.Range(0, adjacentCells.Length);
+            cells = SpatialGrid.Instance.GetObjectsInCell(adjacentCells[random]);
 
             if(cells.Count > 0)
             {
@@ -272,19 +272,19 @@ public class KillFrenzy : Mission
     /// pedestrians by tag. Cars and pedestrians only count while some are still needed, so kills
     /// beyond the quota change nothing.
     /// </summary>
-    public void CheckTargets(GameObject obje, MapIcon icon, GameObject target)
+    public void CheckTargets(GameObject killedObject, MapIcon icon, GameObject target)
     {
-        if (targetAI.Contains(obje))
+        if (targetAI.Contains(killedObject))
         {
             
             icon.missionIcon = false;
             AILeft--;
         }
-        else if (obje.tag == "Car" && carsLeft > 0)
+        else if (killedObject.tag == "Car" && carsLeft > 0)
         {
             carsLeft--;
         }
-        else if (obje.tag == "Pedestrian" && pedsLeft > 0)
+        else if (killedObject.tag == "Pedestrian" && pedsLeft > 0)
         {
             pedsLeft--;
         }
@@ -391,39 +391,39 @@ public class KillFrenzy : Mission
     {
         // Shared by winning and aborting. It disposes of every target wrapper before the mission
         // state is restored.
-        foreach(KillFrenzyTarget i in FrenzyTargets)
+        foreach(KillFrenzyTarget frenzyTarget in FrenzyTargets)
         {
-            if (i.targetObject != null)
+            if (frenzyTarget.targetObject != null)
             {
-                if (i.targetObject.tag == "AI_Enemy")
+                if (frenzyTarget.targetObject.tag == "AI_Enemy")
                 {
                     // StartCoroutine runs KillYourself up to its first yield at once, so the enemy
                     // is deactivated before its wrapper is destroyed.
-                    i.StartCoroutine(i.KillYourself());
-                    Destroy(i.gameObject);
+                    frenzyTarget.StartCoroutine(frenzyTarget.KillYourself());
+                    Destroy(frenzyTarget.gameObject);
                 }
-                else if (i.targetObject.tag == "Pedestrian")
+                else if (frenzyTarget.targetObject.tag == "Pedestrian")
                 {
                     // Dead pooled pedestrians are hidden, removed from the spawn count and revived
                     // so the pool can reuse them. Living ones keep walking.
-                    if (!i.target.IsAlive())
+                    if (!frenzyTarget.target.IsAlive())
                     {
-                        i.targetObject.SetActive(false);
+                        frenzyTarget.targetObject.SetActive(false);
                         PedestrianManager.instance.spawnedCount--;
-                        i.targetObject.GetComponent<Pedestrian>().SetAlive();
+                        frenzyTarget.targetObject.GetComponent<Pedestrian>().SetAlive();
                     }
-                    Destroy(i.gameObject);
+                    Destroy(frenzyTarget.gameObject);
                 }
                 else
                 {
                     // Dead pooled cars are hidden and removed from the spawn count. Living ones
                     // stay in traffic.
-                    if (!i.target.IsAlive())
+                    if (!frenzyTarget.target.IsAlive())
                     {
-                        i.targetObject.SetActive(false);
+                        frenzyTarget.targetObject.SetActive(false);
                         CarManager.instance.spawnedCount--;
                     }
-                    Destroy(i.gameObject);
+                    Destroy(frenzyTarget.gameObject);
                 }
             }
         }

@@ -42,10 +42,10 @@ public class MissionChecker : MonoBehaviour {
     {
         if (!MissionManager.instance.IsCurrentlyOnAMission && (MissionManager.instance.currentMission == null))
         {
-            MissionEnabler a = mission.GetComponent<Mission>().missionEnabler;
-            a.isDaily = true;
-            a.MissionPanel.SetActive(true);
-            a.MissionSort.SetActive(true);
+            MissionEnabler missionEnabler = mission.GetComponent<Mission>().missionEnabler;
+            missionEnabler.isDaily = true;
+            missionEnabler.MissionPanel.SetActive(true);
+            missionEnabler.MissionSort.SetActive(true);
             MissionTracker(mission);
         }
         else
@@ -57,8 +57,8 @@ public class MissionChecker : MonoBehaviour {
     public void DisableDailyMission(GameObject mission)
     {
         SoundManager.instance.PlayButtonSound();
-        MissionEnabler a = mission.GetComponent<Mission>().missionEnabler;
-        a.isDaily = false;
+        MissionEnabler missionEnabler = mission.GetComponent<Mission>().missionEnabler;
+        missionEnabler.isDaily = false;
     }
 
     /// <summary>
@@ -67,12 +67,12 @@ public class MissionChecker : MonoBehaviour {
     public void DisableClose(GameObject daily)
     {
         SoundManager.instance.PlayButtonSound();
-        DailyTimer a = daily.GetComponent<DailyTimer>();
-        foreach (Mission b in a.Missions)
+        DailyTimer dailyTimer = daily.GetComponent<DailyTimer>();
+        foreach (Mission dailyMission in dailyTimer.Missions)
         {
-            if (b != null)
+            if (dailyMission != null)
             {
-                b.missionEnabler.isDaily = false;
+                dailyMission.missionEnabler.isDaily = false;
             }
         }
     }

@@ -123,9 +123,9 @@ public class NPC : MonoBehaviour {
             return;
         // NaN positions are skipped so the transform is never set to NaN.
         if (float.IsNaN(endPos.x) == false) {   //validity check
-            Vector3 velocity = Vector3.MoveTowards(transform.position, endPos, curSpeed * Time.deltaTime);
-            if (float.IsNaN(velocity.x) == false && float.IsNaN(velocity.y) == false && float.IsNaN(velocity.z) == false)
-                transform.position = velocity;
+            Vector3 newPosition = Vector3.MoveTowards(transform.position, endPos, curSpeed * Time.deltaTime);
+            if (float.IsNaN(newPosition.x) == false && float.IsNaN(newPosition.y) == false && float.IsNaN(newPosition.z) == false)
+                transform.position = newPosition;
         }
 
 
@@ -137,8 +137,8 @@ public class NPC : MonoBehaviour {
         if (transform.position != endPos) {  //if we are still moving, then update the rotationss
             targetRotation = Quaternion.LookRotation(endPos - transform.position);
             // At rotateSpeed 3 and 60 fps each frame turns about 5% of the remaining angle.
-            float step1 = Mathf.Min(rotateSpeed * Time.deltaTime, 1);
-            transform.rotation = Quaternion.Lerp(transform.rotation, targetRotation, step1);
+            float step = Mathf.Min(rotateSpeed * Time.deltaTime, 1);
+            transform.rotation = Quaternion.Lerp(transform.rotation, targetRotation, step);
         }
     }
 

@@ -61,10 +61,10 @@ public class StealVehicleStarter : Mission
                 targetVehicle.SetActive(true);
 
                 //Add objective script to vehicle, this will allow game to give dropoff command and indicator
-                ObjectiveCar obj = targetVehicle.AddComponent<ObjectiveCar>();
-                obj.dropoffPoint = this.DropOffPoint;
-                obj.ObjectMarker = this.ObjectMarker;
-                obj.missionStarter = this;
+                ObjectiveCar objectiveCar = targetVehicle.AddComponent<ObjectiveCar>();
+                objectiveCar.dropoffPoint = this.DropOffPoint;
+                objectiveCar.ObjectMarker = this.ObjectMarker;
+                objectiveCar.missionStarter = this;
 
                 //Mission has been started
                 MissionManager.instance.IsCurrentlyOnAMission = true;
@@ -95,15 +95,15 @@ public class StealVehicleStarter : Mission
                 missionEnabler.enabled = false;
 
                 //Create Objective from DropPoint
-                DropPoint obj2 = DropOffPoint.GetComponent<DropPoint>();
+                DropPoint dropPoint = DropOffPoint.GetComponent<DropPoint>();
                 // Turns on the drop-off trigger. Its OnTriggerEnter ignores cars while it is
                 // disabled.
-                obj2.enabled = true;
-                obj2.missionEnabler = this.missionEnabler;
-                obj2.TextObject.GetComponent<Text>().text = objective;
+                dropPoint.enabled = true;
+                dropPoint.missionEnabler = this.missionEnabler;
+                dropPoint.TextObject.GetComponent<Text>().text = objective;
 
                 //Show text
-                obj2.TextObject.SetActive(true);
+                dropPoint.TextObject.SetActive(true);
                 MissionManager.instance.DisableOrEnableMissions(false);
             }
             else
