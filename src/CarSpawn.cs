@@ -152,8 +152,7 @@ public class CarSpawn : PedestrianSpawn
 
                 if (tmpNode.NodeConnections.Count != 0)
                 {
-                    Vector3 vector = tmpTransform.transform.position - tmpNode.NodeConnections[0].gameObject.transform.position;
-                    float dist = Vector3.SqrMagnitude(vector);
+                    float dist = Vector3.SqrMagnitude(tmpTransform.transform.position - tmpNode.NodeConnections[0].gameObject.transform.position);
                     // One attempt per 2500 of squared length. A squared length of 6000 gives 3
                     // attempts.
                     int count = Mathf.CeilToInt(dist / 2500);

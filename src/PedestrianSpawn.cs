@@ -104,8 +104,7 @@ public class PedestrianSpawn : MonoBehaviour
             {
                 if (SpawnSpots[i].NodeConnections.Count != 0)
                 {
-                    Vector3 target = SpawnSpots[i].transform.position - SpawnSpots[i].NodeConnections[0].gameObject.transform.position;
-                    var sqrLen = target.sqrMagnitude;
+                    var sqrLen = (SpawnSpots[i].transform.position - SpawnSpots[i].NodeConnections[0].gameObject.transform.position).sqrMagnitude;
 
                     // 2500 is 50 squared, so only segments longer than 50 units spawn here.
                     if (sqrLen > 2500 && PedestrianManager.instance.spawnedCount < PedestrianManager.instance.MaxSpawned)
