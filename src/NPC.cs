@@ -130,7 +130,7 @@ public class NPC : MonoBehaviour {
 
 
         // A squared distance of 0.01 means within about 0.1 units, which counts as arrived.
-        if ((transform.position - endPos).sqrMagnitude < 0.010000001f) {     //if we reached the end, then reset everything
+        if ((transform.position - endPos).sqrMagnitude < 0.1f * 0.1f) {     //if we reached the end, then reset everything
            UpdatePoint();
         }
 
